@@ -1,0 +1,99 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+
+namespace FentaRex
+{
+    /// <summary>
+    /// A round indicator. m_nMouseClick is 0 when idle, 1 when the left button is held but the
+    /// pointer is off the ellipse, 2 when held over it, and 3 for the right button.
+    /// </summary>
+    public class RfidCtl : UnitCtl
+    {
+        int m_nMouseClick = 0;
+
+        public RfidCtl()
+        {
+
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            // Clips the control to the ellipse, so the corners neither paint nor receive clicks;
+            // it is rebuilt on every resize.
+            this.Region = new Region(path);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+
+            // Swapping the ring colours while pressed makes it look pushed in; the second ring is
+            // 2 pixels larger and is partly clipped by the region.
+            e.Graphics.DrawEllipse(new Pen((m_nMouseClick == 2) ? Color.White : Color.Black, 2), 0, 0, this.Width,     this.Height);
+            e.Graphics.DrawEllipse(new Pen((m_nMouseClick == 2) ? Color.Black : Color.White, 2), 0, 0, this.Width + 2, this.Height + 2);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+
+            if(e.Button == MouseButtons.Left)
+            {
+                m_nMouseClick = 2;
+                RefreshControl();
+            }
+            else if(e.Button == MouseButtons.Right)
+                m_nMouseClick = 3;
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+
+            if(m_nMouseClick != 0)
+            {
+                m_nMouseClick = 0;
+                RefreshControl();
+            }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+
+            // Only a left press tracks the pointer leaving and re-entering the ellipse; repaints
+            // happen only when the state actually changes.
+            if((m_nMouseClick != 0) && (m_nMouseClick != 3))
+            {
+                if(path.IsVisible(e.X, e.Y))
+                {
+                    if(m_nMouseClick == 2) return;
+                    m_nMouseClick = 2;
+                    RefreshControl();
+                }
+                else
+                {
+                    if(m_nMouseClick == 1) return;
+                    m_nMouseClick = 1;
+                    RefreshControl();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds a new path on each read, sized to the current bounds; callers do not dispose it.
+        /// </summary>
+        GraphicsPath path
+        {
+            get
+            {
+                GraphicsPath temp = new GraphicsPath();
+                temp.AddEllipse(0, 0, this.Width, this.Height);
+                return temp;
+            }
+        }
+    }
+}
