@@ -547,7 +547,7 @@ namespace FentaRex
                             {
                                 if (m_nCraneDirection == 0)
                                 {
-                                    m_nBankClick = 1;
+                                    m_nBankClick = 2;
                                     m_nBayClick = nBayCounter + 1;
                                     // For the bank nearer the top or left edge, levels are counted
                                     // downward from the outer edge, so screen row 0 is the highest
@@ -577,7 +577,7 @@ namespace FentaRex
                             {
                                 if (m_nCraneDirection == 0)
                                 {
-                                    m_nBankClick = 2;
+                                    m_nBankClick = 1;
                                     m_nBayClick = nBayCounter + 1;
                                     m_nLevelClick = nLevelCounter + 1;
                                     m_nMouseClickShelf = bLeftClick ? 2 : 3;
@@ -607,7 +607,7 @@ namespace FentaRex
                             {
                                 if (m_nCraneDirection == 2)
                                 {
-                                    m_nBankClick = 1;
+                                    m_nBankClick = 2;
                                     m_nBayClick = nBayCounter + 1;
                                     m_nLevelClick = (m_nLevelCount - nLevelCounter);
                                     m_nMouseClickShelf = bLeftClick ? 2 : 3;
@@ -634,7 +634,7 @@ namespace FentaRex
                             {
                                 if (m_nCraneDirection == 2)
                                 {
-                                    m_nBankClick = 2;
+                                    m_nBankClick = 1;
                                     m_nBayClick = nBayCounter + 1;
                                     m_nLevelClick = nLevelCounter + 1;
                                     m_nMouseClickShelf = bLeftClick ? 2 : 3;
@@ -738,9 +738,6 @@ namespace FentaRex
                     {
                         for (int nBayCounter = 0; nBayCounter < m_nBayCount; nBayCounter++)
                         {
-                            // The bank number drawn here is the reverse of the bank used for the
-                            // pressed-highlight test just below, so the item's colour comes from
-                            // bank 2 while the highlight checks bank 1.
                             ShelfItem item = FindItem(2, m_nCraneDirection == 0 ? nBayCounter + 1: m_nBayCount - nBayCounter, m_nLevelCount - nLevelCounter);
                             // A hidden item leaves a gap. A cell that has no item is still drawn
                             // in the default bay colour.
@@ -755,7 +752,7 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 0)
                             {
-                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == m_nLevelCount - nLevelCounter && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == m_nLevelCount - nLevelCounter && m_nMouseClickShelf == 2;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else
@@ -784,7 +781,7 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 0)
                             {
-                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else
@@ -813,7 +810,7 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 2)
                             {
-                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == 2;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else
@@ -840,7 +837,7 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 2)
                             {
-                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else

@@ -115,6 +115,13 @@ namespace FentaRex
             PaintPallet(e.Graphics);
         }
 
+        public override void RefreshControl()
+        {
+            // With AutoRefresh off, repaint requests are dropped until it is turned back on.
+            if (m_bAutoRefresh)
+                base.RefreshControl();
+        }
+
         private void PaintRail(Graphics g)
         {
             Rectangle rect;
@@ -147,8 +154,8 @@ namespace FentaRex
                 #region draw rect 
                 pen = new Pen(new SolidBrush(m_colorRail));
                 brush = Brushes.Black;
-                int x1 = rectangleCrane.Left;
-                int x2 = rectangleCrane.Right;
+                int x1 = rect.Left - WHEEL_WIDTH - m_nBaySize1;
+                int x2 = rect.Right + WHEEL_WIDTH - 1 - m_nBaySize1;
                 g.DrawLine(pen, 1+m_nBaySize1+x1, 0, 1 + m_nBaySize1+x1, Height);
                 g.DrawLine(pen, 1 + m_nBaySize1+x2, 0, 1 + m_nBaySize1+x2, Height);
 

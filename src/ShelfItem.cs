@@ -93,9 +93,10 @@ namespace FentaRex
 
                 if(nScDirection == 0 || nScDirection == 1)
                 {
-                    // Directions 1 and 3 mirror the bay order. For example, with BayCount 10, bay
-                    // 3 is drawn at slot 7.
-                    nBay = (nScDirection == 0) ? m_nBay : (nBayCount - m_nBay);
+                    // Directions 0 and 2 draw bay b at slot b - 1, and directions 1 and 3 mirror
+                    // the bay order. For example, with BayCount 10, bay 3 is drawn at slot 2, or
+                    // at slot 7 when mirrored.
+                    nBay = (nScDirection == 0) ? m_nBay - 1 : (nBayCount - m_nBay);
                         
                     // Bank 2 counts levels from the far edge, so level 1 lands in the last slot
                     // (LevelCount - 1) and the top level in slot 0.
@@ -120,7 +121,7 @@ namespace FentaRex
                 }
                 else if(nScDirection == 2 || nScDirection == 3)
                 {
-                    nBay = (nScDirection == 2) ? m_nBay : (nBayCount - m_nBay);
+                    nBay = (nScDirection == 2) ? m_nBay - 1 : (nBayCount - m_nBay);
 
                     if(m_nBank == 2)
                     {
