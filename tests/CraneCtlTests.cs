@@ -111,8 +111,8 @@ namespace FentaRex.Tests
             Assert.Equal(0f, crane.MinBay);
 
             crane.CraneSize = 40;
+            Assert.Equal(200f / 12 - (40 - 200f / 12) / 12, crane.BayHeight, 3);
             Assert.Equal(40 - 200f / 12, crane.MinBay, 3);
-            Assert.Equal(200f / 12 - crane.MinBay / 12, crane.BayHeight, 3);
 
             crane.Size = new Size(10, 10);
             Assert.Equal(2 + 20 + 20 + 20, crane.Height);
@@ -201,6 +201,16 @@ namespace FentaRex.Tests
             Assert.Equal(0, Count(Draw(crane), new Rectangle(0, 0, 210, 100), c => c == BayColor));
         }
 
+        static bool Changed(Bitmap bitmapA, Bitmap bitmapB, RectangleF rectF)
+        {
+            Rectangle rect = Rectangle.Round(rectF);
+            for (int x = rect.Left; x < rect.Right; x++)
+                for (int y = rect.Top; y < rect.Bottom; y++)
+                    if (bitmapA.GetPixel(x, y) != bitmapB.GetPixel(x, y))
+                        return true;
+            return false;
+        }
+
         [Fact]
         public void Clicks_OnACellRaiseItsEventsWithTheItemDrawnThereInEachDirection()
         {
@@ -210,18 +220,27 @@ namespace FentaRex.Tests
                 crane.SetBayText(2, 3, 1, "B2");
                 crane.SetBayText(1, 3, 1, "B1");
                 List<object> listBay = new List<object>();
-                crane.BayMouseClick += delegate(object sender, MouseEventArgs e) { listBay.Add(sender); };
+                int nBank = 0;
+                crane.BayMouseClick += delegate(object sender, MouseEventArgs e) { listBay.Add(sender); nBank = crane.BayClick; };
 
-                foreach (ShelfItem item in new ShelfItem[] { crane.FindItem(2, 3, 1), crane.FindItem(1, 3, 1) })
+                ShelfItem[] arrItem = { crane.FindItem(2, 3, 1), crane.FindItem(1, 3, 1) };
+                foreach (ShelfItem item in arrItem)
                 {
                     List<object> listItem = new List<object>();
                     item.MouseClick += delegate(object sender, MouseEventArgs e) { listItem.Add(sender); };
                     listBay.Clear();
+                    Bitmap bitmapBefore = Draw(crane);
 
-                    Click(crane, Centre(item.rect));
+                    Mouse(crane, "OnMouseDown", MouseButtons.Left, Centre(item.rect));
+                    Bitmap bitmapPressed = Draw(crane);
+                    Mouse(crane, "OnMouseUp", MouseButtons.Left, Centre(item.rect));
 
+                    // Only the pressed cell takes the pressed look.
+                    foreach (ShelfItem itemOther in arrItem)
+                        Assert.Equal(itemOther == item, Changed(bitmapBefore, bitmapPressed, itemOther.rect));
                     Assert.Equal(new List<object> { item }, listBay);
                     Assert.Equal(new List<object> { item }, listItem);
+                    Assert.Equal(item.Bank, nBank);
                 }
             }
 

@@ -68,6 +68,29 @@ namespace FentaRex.Tests
         }
 
         [Fact]
+        public void BayHeightAndBayPosition_CountEmptyBaysAWideCraneAndIgnoreOutOfRangeBays()
+        {
+            RMCtl rm = NewRM(DIRECTION.SEM_ROW2);
+            rm.EmptyBayStart = true;
+            rm.EmptyBayEnd = true;
+            rm.CraneSize = 10;
+            Assert.Equal(200f / 12, rm.BayHeight, 3);
+            rm.CraneSize = 40;
+            Assert.Equal(200f / 12 - (40 - 200f / 12) / 12, rm.BayHeight, 3);
+            Assert.Equal(40 - 200f / 12, rm.MinBay, 3);
+
+            rm.BayPosition = 11;
+            Assert.Equal(11, rm.BayPosition);
+            rm.BayPosition = 12;
+            rm.BayPosition = -1;
+            Assert.Equal(11, rm.BayPosition);
+
+            rm.Size = new Size(10, 10);
+            Assert.Equal(2 + 10 + 10 + 20, rm.Width);
+            Assert.Equal(10 * 3 + 10 + (int)rm.MinBay, rm.Height);
+        }
+
+        [Fact]
         public void Fork_TimerCarriesThePalletOutAndBackAndClicksRaiseEvents()
         {
             RMCtl rm = NewRM(DIRECTION.SEM_ROW1);
