@@ -79,6 +79,13 @@ namespace FentaRex.Tests
             rect = TextBounds(button);
             Assert.True(rect.Height > rect.Width * 2);
             Assert.InRange(rect.Top + rect.Height / 2, 50, 70);
+
+            bitmap = Draw(button);
+            Assert.Equal(bitmap.GetPixel(30, 30), bitmap.GetPixel(8, 30));
+            button.Space = 12;
+            bitmap = Draw(button);
+            Assert.Equal(bitmap.GetPixel(30, 30), bitmap.GetPixel(14, 30));
+            Assert.NotEqual(bitmap.GetPixel(30, 30), bitmap.GetPixel(8, 30));
         }
     }
 }
