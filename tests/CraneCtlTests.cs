@@ -266,12 +266,8 @@ namespace FentaRex.Tests
             Click(crane, pointCrane);
             Assert.Equal(1, nCrane);
 
-            foreach (Point point in new Point[] { Centre(crane.rectanglePallet), pointCrane })
-            {
-                Mouse(crane, "OnMouseDown", MouseButtons.Left, point);
-                Mouse(crane, "OnMouseMove", MouseButtons.Left, new Point(200, 50));
-                Mouse(crane, "OnMouseUp", MouseButtons.Left, new Point(200, 50));
-            }
+            Drag(crane, Centre(crane.rectanglePallet), new Point(200, 50));
+            Drag(crane, pointCrane, new Point(200, 50));
             Assert.Equal(1, nPallet);
             Assert.Equal(1, nCrane);
         }

@@ -45,6 +45,14 @@ namespace FentaRex.Tests
             Mouse(control, "OnMouseUp", MouseButtons.Left, point);
         }
 
+        /// <summary>A left press at one point, dragged to another and released there.</summary>
+        public static void Drag(Control control, Point pointFrom, Point pointTo)
+        {
+            Mouse(control, "OnMouseDown", MouseButtons.Left, pointFrom);
+            Mouse(control, "OnMouseMove", MouseButtons.Left, pointTo);
+            Mouse(control, "OnMouseUp", MouseButtons.Left, pointTo);
+        }
+
         public static Point Centre(RectangleF rect)
         {
             return new Point((int)(rect.X + rect.Width / 2), (int)(rect.Y + rect.Height / 2));

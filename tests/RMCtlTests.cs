@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Windows.Forms;
 using Xunit;
 using static FentaRex.Tests.Helpers;
 
@@ -111,9 +110,7 @@ namespace FentaRex.Tests
 
             Click(rm, Centre(rm.rectanglePallet));
             Click(rm, new Point(rm.rectangleCrane.Left + 2, rm.rectangleCrane.Top + 2));
-            Mouse(rm, "OnMouseDown", MouseButtons.Left, new Point(rm.rectangleCrane.Left + 2, rm.rectangleCrane.Top + 2));
-            Mouse(rm, "OnMouseMove", MouseButtons.Left, new Point(5, 200));
-            Mouse(rm, "OnMouseUp", MouseButtons.Left, new Point(5, 200));
+            Drag(rm, new Point(rm.rectangleCrane.Left + 2, rm.rectangleCrane.Top + 2), new Point(5, 200));
             Assert.Equal(1, nPallet);
             Assert.Equal(1, nCrane);
         }

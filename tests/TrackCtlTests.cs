@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Windows.Forms;
 using Xunit;
 using static FentaRex.Tests.Helpers;
 
@@ -98,9 +97,7 @@ namespace FentaRex.Tests
             int nClick = 0;
             track.OnPalletMouseClick += delegate { nClick++; };
 
-            Mouse(track, "OnMouseDown", MouseButtons.Left, new Point(20, 20));
-            Mouse(track, "OnMouseMove", MouseButtons.Left, new Point(80, 20));
-            Mouse(track, "OnMouseUp", MouseButtons.Left, new Point(80, 20));
+            Drag(track, new Point(20, 20), new Point(80, 20));
             Assert.Equal(0, nClick);
         }
     }
