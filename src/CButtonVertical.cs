@@ -41,7 +41,12 @@ namespace FentaRex
             Rectangle rect = this.ClientRectangle;
             strf.Alignment = StringAlignment.Center;
             strf.LineAlignment = StringAlignment.Center;
-            grfx.DrawString(this.Text, this.Font, new SolidBrush(Color.FromArgb(this.ForeColor.A, this.ForeColor)), rect, strf);
+            SolidBrush brush = new SolidBrush(Color.FromArgb(this.ForeColor.A, this.ForeColor));
+            // In vertical mode only the rotated caption of DrawString is drawn.
+            if (!m_bVertical)
+                grfx.DrawString(this.Text, this.Font, brush, rect, strf);
+            brush.Dispose();
+            strf.Dispose();
 		}
 		private void  BtnNormal(Graphics grfx)
 		{
@@ -78,13 +83,16 @@ namespace FentaRex
 					B = 0;
 				Color		drawingColor = Color.FromArgb ( this.BackColor.A, R, G, B );
 				// The last band is clipped so the fill stays m_nSpace inside the bottom edge.
+				int		bandHeight = height;
 				if ( (height+i*height) > this.Height-m_nSpace*2 )
 				{
-					height = this.Height-(m_nSpace*2+i*height);
-					if ( height < 1 )
+					bandHeight = this.Height-(m_nSpace*2+i*height);
+					if ( bandHeight < 1 )
 						return;
 				}
-				grfx.FillRectangle ( new SolidBrush ( drawingColor ), m_nSpace, m_nSpace+i*height, this.Width-m_nSpace*2, height );
+				SolidBrush	brush = new SolidBrush ( drawingColor );
+				grfx.FillRectangle ( brush, m_nSpace, m_nSpace+i*height, this.Width-m_nSpace*2, bandHeight );
+				brush.Dispose ( );
 			}
 
 		}
@@ -101,7 +109,11 @@ namespace FentaRex
 
                 gp.AddString(m_strVerticalText, this.Font.FontFamily, (int)(this.Font.Style), this.Font.Size, (new PointF(this.Height / 2 * -1, this.Width / 2)), strf);
                 gp.Transform(m_matrix);
-                grfx.FillPath(new SolidBrush(this.ForeColor), gp);
+                SolidBrush brush = new SolidBrush(this.ForeColor);
+                grfx.FillPath(brush, gp);
+                brush.Dispose();
+                gp.Dispose();
+                strf.Dispose();
             }
             else
             {
@@ -110,7 +122,10 @@ namespace FentaRex
                 strf.Alignment = StringAlignment.Center;
                 strf.LineAlignment = StringAlignment.Center;
 
-                grfx.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), new RectangleF(0, 0, this.Width, this.Height), strf);
+                SolidBrush brush = new SolidBrush(this.ForeColor);
+                grfx.DrawString(this.Text, this.Font, brush, new RectangleF(0, 0, this.Width, this.Height), strf);
+                brush.Dispose();
+                strf.Dispose();
             }
         }
 

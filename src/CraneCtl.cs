@@ -115,10 +115,7 @@ namespace FentaRex
                 else
                 {
 
-                    // This early return compares the colourFlate argument with nothing, so a call
-                    // that changes only the flate colour and matches every other value leaves that
-                    // colour unchanged.
-                    if (nBayCount == BayPosition && colorCrane == m_colorCrane && bContain == m_pallet.m_bContain &&
+                    if (nBayCount == BayPosition && colorCrane == m_colorCrane && colorFlate == m_colorFlate && bContain == m_pallet.m_bContain &&
                         colorPallet == m_pallet.m_color && bForkStretch1 == m_bForkStretchLeft && bForkStretch2 == m_bForkStretchRight &&
                         colorRail == m_colorRail)
                         return;
@@ -306,13 +303,12 @@ namespace FentaRex
 
                 if (m_bForkStretchLeft)
                 {
-                    // The comparison is exact, so the arm only stops when it lands exactly on the
-                    // limit. If MaxStretchSize is lowered while the arm is already further out,
-                    // the arm keeps moving.
+                    // The arm steps toward the limit, so it also comes back in when MaxStretchSize
+                    // is lowered while the arm is already further out.
                     if (m_nArmPosition * -1 != m_nMaxStretchSize)
                     {
                         bChange = true;
-                        m_nArmPosition--;
+                        m_nArmPosition += (m_nArmPosition * -1 < m_nMaxStretchSize) ? -1 : 1;
                     }
                 }
                 else if (m_bForkStretchRight)
@@ -320,7 +316,7 @@ namespace FentaRex
                     if (m_nArmPosition != m_nMaxStretchSize)
                     {
                         bChange = true;
-                        m_nArmPosition++;
+                        m_nArmPosition += (m_nArmPosition < m_nMaxStretchSize) ? 1 : -1;
                     }
                 }
                 else
@@ -569,7 +565,7 @@ namespace FentaRex
                         {
                             RectangleF rectBay = new RectangleF(
                                 nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
-                                Height - m_nBaySize2 + m_nBaySize1 / m_nLevelCount * nLevelCounter,
+                                Height - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
                                 nBayHeight,
                                 m_nBaySize2 / m_nLevelCount);
 
@@ -625,7 +621,7 @@ namespace FentaRex
                         for (int nBayCounter = 0; nBayCounter < m_nBayCount; nBayCounter++)
                         {
                             RectangleF rectBay = new RectangleF(
-                                Width - m_nBaySize2 + m_nBaySize1 / m_nLevelCount * nLevelCounter,
+                                Width - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
                                 nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize2 / m_nLevelCount,
                                 nBayHeight);
@@ -775,7 +771,7 @@ namespace FentaRex
 
                             RectangleF rectBay = new RectangleF(
                                 nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
-                                Height - m_nBaySize2 + m_nBaySize1 / m_nLevelCount * nLevelCounter,
+                                Height - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
                                 nBayHeight,
                                 m_nBaySize2 / m_nLevelCount);
 
@@ -830,7 +826,7 @@ namespace FentaRex
                                 continue;
 
                             RectangleF rectBay = new RectangleF(
-                                Width - m_nBaySize2 + m_nBaySize1 / m_nLevelCount * nLevelCounter,
+                                Width - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
                                 nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize2 / m_nLevelCount,
                                 nBayHeight);
@@ -859,7 +855,7 @@ namespace FentaRex
             {
                 if (m_nCraneDirection == 0 || m_nCraneDirection == 1)
                 {
-                    Pen penRail = new Pen(new SolidBrush(m_colorRail));
+                    Pen penRail = new Pen(m_colorRail);
                     Brush brushRailEnd = Brushes.Black;
 
                     // The rail is centred in the aisle left between the two shelf banks. The 2
@@ -869,10 +865,11 @@ namespace FentaRex
                     g.DrawLine(penRail, 0, 1 + m_nBaySize1 + nHeightRest, Width, 1 + m_nBaySize1 + nHeightRest);
                     g.FillRectangle(brushRailEnd, new Rectangle(0, 1 + m_nBaySize1 + nHeightRest - END_WIDTH / 2, END_WIDTH, END_WIDTH));
                     g.FillRectangle(brushRailEnd, new Rectangle(Width - END_WIDTH, 1 + m_nBaySize1 + nHeightRest - END_WIDTH / 2, END_WIDTH, END_WIDTH));
+                    penRail.Dispose();
                 }
                 else if (m_nCraneDirection == 2 || m_nCraneDirection == 3)
                 {
-                    Pen penRail = new Pen(new SolidBrush(m_colorRail));
+                    Pen penRail = new Pen(m_colorRail);
                     Brush brushRailEnd = Brushes.Black;
 
                     int nWidthRest = (Width - 2 - m_nBaySize1 - m_nBaySize2) / 2;
@@ -880,6 +877,7 @@ namespace FentaRex
                     g.DrawLine(penRail, 1 + m_nBaySize1 + nWidthRest, 0, 1 + m_nBaySize1 + nWidthRest, Height);
                     g.FillRectangle(brushRailEnd, new Rectangle(1 + m_nBaySize1 + nWidthRest - END_WIDTH / 2, 0, END_WIDTH, END_WIDTH));
                     g.FillRectangle(brushRailEnd, new Rectangle(1 + m_nBaySize1 + nWidthRest - END_WIDTH / 2, Height - END_WIDTH, END_WIDTH, END_WIDTH));
+                    penRail.Dispose();
                 }
             }
             #endregion
@@ -1113,8 +1111,7 @@ namespace FentaRex
 
             public int BayClick
             {
-                // This returns the bank of the last cell hit, not the bay.
-                get { return m_nBankClick; }
+                get { return m_nBayClick; }
             }
           
             public int  BaySize1
@@ -1256,10 +1253,12 @@ namespace FentaRex
                         return;
 
                     m_bForkStretchLeft = value;
-                    // The timer start is posted to the UI thread, so setting this from another
-                    // thread does not touch the timer directly. This property needs a created
-                    // handle, because BeginInvoke requires one.
-                    BeginInvoke((MethodInvoker)m_timer.Start);
+                    // From another thread the timer start is posted to the UI thread, so the timer
+                    // is not touched directly; before the handle exists it starts here.
+                    if (InvokeRequired)
+                        BeginInvoke((MethodInvoker)m_timer.Start);
+                    else
+                        m_timer.Start();
                     RefreshControl();
                 }
             }
@@ -1273,7 +1272,10 @@ namespace FentaRex
                         return;
 
                     m_bForkStretchRight = value;
-                    BeginInvoke((MethodInvoker)m_timer.Start);
+                    if (InvokeRequired)
+                        BeginInvoke((MethodInvoker)m_timer.Start);
+                    else
+                        m_timer.Start();
                     RefreshControl();
                 }
             }

@@ -35,6 +35,11 @@ namespace FentaRex
         {
             base.OnControlRemoved(e);
 
+            // A panel taken out no longer resizes this owner or collapses its panels.
+            GridTabPanel gridTabPanel = e.Control as GridTabPanel;
+            if(gridTabPanel != null)
+                gridTabPanel.SetGridTabCtl(null);
+
             ResetPanelTop();
         }
 

@@ -41,8 +41,9 @@ namespace FentaRex
 
         protected override void OnControlRemoved(ControlEventArgs e)
         {
-            // Re-adds the header button whenever it is removed, so the panel always keeps it.
-            if(e.Control == m_glassButton)
+            // Re-adds the header button when it is removed while other controls remain, so the
+            // panel keeps it; removing the last control leaves it empty, so a clearing loop ends.
+            if(e.Control == m_glassButton && this.Controls.Count > 0)
                 this.Controls.Add(m_glassButton);
             else
                 base.OnControlRemoved(e);
@@ -263,9 +264,11 @@ namespace FentaRex
             set 
             {
                 if(m_nPanelHeight == value) return;
+                // While expanded, the owner grows or shrinks by the change as well; while
+                // collapsed, only the stored height changes.
+                if(!bCollapsed && m_gridTablCtl != null)
+                    m_gridTablCtl.Height += value - m_nPanelHeight;
                 m_nPanelHeight = value;
-                // While collapsed, only the stored height changes; the owner's height is not
-                // adjusted here.
                 if(!bCollapsed)
                     this.Height = m_nPanelHeight;
             }

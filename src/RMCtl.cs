@@ -135,7 +135,7 @@ namespace FentaRex
             if (m_nCraneDirection == (int)DIRECTION.SEM_BANK1 || m_nCraneDirection == (int)DIRECTION.SEM_BANK2)
             {
                 #region draw rect horizon
-                pen = new Pen(new SolidBrush(m_colorRail));
+                pen = new Pen(m_colorRail);
                 brush = Brushes.Black;
                 int y1 = rect.Top - WHEEL_WIDTH;
                 int y2 = rect.Bottom + WHEEL_WIDTH - 1;
@@ -147,12 +147,13 @@ namespace FentaRex
 
                 g.FillRectangle(brush, new Rectangle(0, 1 + y2 - 2, 5, 5));
                 g.FillRectangle(brush, new Rectangle(Width - 5, 1 + y2 - 2, 5, 5));
+                pen.Dispose();
                 #endregion
             }
             else if (m_nCraneDirection == (int)DIRECTION.SEM_ROW1 || m_nCraneDirection == (int)DIRECTION.SEM_ROW2)
             {
                 #region draw rect 
-                pen = new Pen(new SolidBrush(m_colorRail));
+                pen = new Pen(m_colorRail);
                 brush = Brushes.Black;
                 int x1 = rect.Left - WHEEL_WIDTH - m_nBaySize1;
                 int x2 = rect.Right + WHEEL_WIDTH - 1 - m_nBaySize1;
@@ -164,6 +165,7 @@ namespace FentaRex
 
                 g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x2 - 2, 0, 5, 5));
                 g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x2 - 2, Height - 5, 5, 5));
+                pen.Dispose();
                 #endregion
             }
         }
@@ -512,10 +514,10 @@ namespace FentaRex
                 return;
             }
 
-            // Returns early when nothing differs. colorFlate is not part of this check, so a
-            // change to colorFlate alone is ignored.
+            // Returns early when nothing differs.
             if (nBayPosition    == BayPosition &&
                 colorCrane      == m_colorCrane &&
+                colorFlate      == m_colorFlate &&
                 bContain        == m_pallet.m_bContain &&
                 colorPallet     == m_pallet.m_color &&
                 bForkStretch1   == m_bForkStretchLeft &&
@@ -565,12 +567,12 @@ namespace FentaRex
             if (m_bForkStretchLeft)
             {
                 #region Stretch 2
-                // The arm is compared for exact equality with the limit. Left stretch takes
-                // priority when both flags are set.
+                // The arm steps toward the limit, also back in to a lowered one. Left stretch
+                // takes priority when both flags are set.
                 if (m_nArmPosition * -1 != m_nMaxStretchSize)
                 {
                     opMove = true;
-                    m_nArmPosition--;
+                    m_nArmPosition += (m_nArmPosition * -1 < m_nMaxStretchSize) ? -1 : 1;
                 }
                 #endregion
             }
@@ -580,7 +582,7 @@ namespace FentaRex
                 if (m_nArmPosition != m_nMaxStretchSize)
                 {
                     opMove = true;
-                    m_nArmPosition++;
+                    m_nArmPosition += (m_nArmPosition < m_nMaxStretchSize) ? 1 : -1;
                 }
                 #endregion                
             }
@@ -814,9 +816,12 @@ namespace FentaRex
 
                 m_bForkStretchLeft = value;
 
-                // BeginInvoke needs a created window handle. The timer start is posted so it runs
-                // on the UI thread.
-                BeginInvoke(new MethodInvoker(m_timer.Start));
+                // From another thread the timer start is posted so it runs on the UI thread; before
+                // the handle exists it starts here.
+                if (InvokeRequired)
+                    BeginInvoke(new MethodInvoker(m_timer.Start));
+                else
+                    m_timer.Start();
                 RefreshControl();
             }
         }
@@ -830,7 +835,10 @@ namespace FentaRex
 
                 m_bForkStretchRight = value;
 
-                BeginInvoke(new MethodInvoker(m_timer.Start));
+                if (InvokeRequired)
+                    BeginInvoke(new MethodInvoker(m_timer.Start));
+                else
+                    m_timer.Start();
                 RefreshControl();
             }
         }

@@ -22,8 +22,13 @@ namespace FentaRex
         {
             base.OnSizeChanged(e);
             // Clips the control to the ellipse, so the corners neither paint nor receive clicks;
-            // it is rebuilt on every resize.
-            this.Region = new Region(path);
+            // it is rebuilt on every resize, and the previous one and the path are released.
+            Region regionOld = this.Region;
+            GraphicsPath gp = path;
+            this.Region = new Region(gp);
+            gp.Dispose();
+            if(regionOld != null)
+                regionOld.Dispose();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -32,8 +37,12 @@ namespace FentaRex
 
             // Swapping the ring colours while pressed makes it look pushed in; the second ring is
             // 2 pixels larger and is partly clipped by the region.
-            e.Graphics.DrawEllipse(new Pen((m_nMouseClick == 2) ? Color.White : Color.Black, 2), 0, 0, this.Width,     this.Height);
-            e.Graphics.DrawEllipse(new Pen((m_nMouseClick == 2) ? Color.Black : Color.White, 2), 0, 0, this.Width + 2, this.Height + 2);
+            Pen penInner = new Pen((m_nMouseClick == 2) ? Color.White : Color.Black, 2);
+            Pen penOuter = new Pen((m_nMouseClick == 2) ? Color.Black : Color.White, 2);
+            e.Graphics.DrawEllipse(penInner, 0, 0, this.Width,     this.Height);
+            e.Graphics.DrawEllipse(penOuter, 0, 0, this.Width + 2, this.Height + 2);
+            penInner.Dispose();
+            penOuter.Dispose();
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -68,7 +77,10 @@ namespace FentaRex
             // happen only when the state actually changes.
             if((m_nMouseClick != 0) && (m_nMouseClick != 3))
             {
-                if(path.IsVisible(e.X, e.Y))
+                GraphicsPath gp = path;
+                bool bVisible = gp.IsVisible(e.X, e.Y);
+                gp.Dispose();
+                if(bVisible)
                 {
                     if(m_nMouseClick == 2) return;
                     m_nMouseClick = 2;
@@ -84,7 +96,7 @@ namespace FentaRex
         }
 
         /// <summary>
-        /// Builds a new path on each read, sized to the current bounds; callers do not dispose it.
+        /// Builds a new path on each read, sized to the current bounds; callers dispose it.
         /// </summary>
         GraphicsPath path
         {

@@ -115,7 +115,7 @@ namespace FentaRex
                         // the far edge of the band of height BaySize2.
                         nLevel = (m_nLevel - 1);
                         re = new RectangleF(fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + 5 + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0), 
-                                            (m_craneCtl.Height - m_craneCtl.BaySize2) + m_craneCtl.BaySize1 / m_craneCtl.LevelCount * nLevel,
+                                            (m_craneCtl.Height - m_craneCtl.BaySize2) + m_craneCtl.BaySize2 / m_craneCtl.LevelCount * nLevel,
                                             fBayHeight, m_craneCtl.BaySize2 / m_craneCtl.LevelCount);
                     }
                 }
@@ -134,7 +134,7 @@ namespace FentaRex
                     else
                     {
                         nLevel = (m_nLevel - 1);
-                        re = new RectangleF((m_craneCtl.Width - m_craneCtl.BaySize2) + m_craneCtl.BaySize1 / m_craneCtl.LevelCount * nLevel, 
+                        re = new RectangleF((m_craneCtl.Width - m_craneCtl.BaySize2) + m_craneCtl.BaySize2 / m_craneCtl.LevelCount * nLevel, 
                                             fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + 5 + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0),
                                             m_craneCtl.BaySize2 / m_craneCtl.LevelCount, 
                                             fBayHeight);

@@ -48,14 +48,15 @@ namespace FentaRex
             LinearGradientBrush brush = new LinearGradientBrush(rect, bMouseDown ? colorUp : colorDown, bMouseDown ? colorDown : colorUp, LinearGradientMode.Vertical);
 
             g.FillRectangle(brush, rect);
+            brush.Dispose();
             // Top and left edges are light when raised and dark when pressed; bottom and right
             // take the opposite shade. Right and Bottom lie one pixel past the rectangle, hence
             // the -1.
-            g.DrawLine(new Pen(bMouseDown ? Brushes.Black : Brushes.White), rect.Left, rect.Top, rect.Left, rect.Bottom - 1);
-            g.DrawLine(new Pen(bMouseDown ? Brushes.Black : Brushes.White), rect.Left, rect.Top, rect.Right - 1, rect.Top);
-            g.DrawLine(new Pen(bMouseDown ? Brushes.White : Brushes.Black), rect.Right - 1, rect.Bottom - 1, rect.Left, rect.Bottom - 1);
+            g.DrawLine(bMouseDown ? Pens.Black : Pens.White, rect.Left, rect.Top, rect.Left, rect.Bottom - 1);
+            g.DrawLine(bMouseDown ? Pens.Black : Pens.White, rect.Left, rect.Top, rect.Right - 1, rect.Top);
+            g.DrawLine(bMouseDown ? Pens.White : Pens.Black, rect.Right - 1, rect.Bottom - 1, rect.Left, rect.Bottom - 1);
             // The right edge stops at Top + 1 so the top-right pixel keeps the top edge's shade.
-            g.DrawLine(new Pen(bMouseDown ? Brushes.White : Brushes.Black), rect.Right - 1, rect.Bottom - 1, rect.Right - 1, rect.Top + 1);
+            g.DrawLine(bMouseDown ? Pens.White : Pens.Black, rect.Right - 1, rect.Bottom - 1, rect.Right - 1, rect.Top + 1);
         }
 
         protected void DrawRectangleBtn(Graphics g, Color color, RectangleF rect, bool bMouseDown)
@@ -68,10 +69,11 @@ namespace FentaRex
             LinearGradientBrush brush = new LinearGradientBrush(rect, bMouseDown ? colorUp : colorDown, bMouseDown ? colorDown : colorUp, LinearGradientMode.Vertical);
 
             g.FillRectangle(brush, rect);
-            g.DrawLine(new Pen(bMouseDown ? Brushes.Black : Brushes.White), rect.Left, rect.Top, rect.Left, rect.Bottom - 1);
-            g.DrawLine(new Pen(bMouseDown ? Brushes.Black : Brushes.White), rect.Left, rect.Top, rect.Right - 1, rect.Top);
-            g.DrawLine(new Pen(bMouseDown ? Brushes.White : Brushes.Black), rect.Right - 1, rect.Bottom - 1, rect.Left, rect.Bottom - 1);
-            g.DrawLine(new Pen(bMouseDown ? Brushes.White : Brushes.Black), rect.Right - 1, rect.Bottom - 1, rect.Right - 1, rect.Top + 1);
+            brush.Dispose();
+            g.DrawLine(bMouseDown ? Pens.Black : Pens.White, rect.Left, rect.Top, rect.Left, rect.Bottom - 1);
+            g.DrawLine(bMouseDown ? Pens.Black : Pens.White, rect.Left, rect.Top, rect.Right - 1, rect.Top);
+            g.DrawLine(bMouseDown ? Pens.White : Pens.Black, rect.Right - 1, rect.Bottom - 1, rect.Left, rect.Bottom - 1);
+            g.DrawLine(bMouseDown ? Pens.White : Pens.Black, rect.Right - 1, rect.Bottom - 1, rect.Right - 1, rect.Top + 1);
         }
 
         protected void DrawRectangle(Graphics g, Color color, Rectangle rect, bool bMouseDown)
@@ -189,7 +191,9 @@ namespace FentaRex
             if (rect.Height == 0 || rect.Width == 0)
                 return;
 
-            g.FillEllipse(new SolidBrush(color), rect);
+            SolidBrush brush = new SolidBrush(color);
+            g.FillEllipse(brush, rect);
+            brush.Dispose();
             g.DrawEllipse(Pens.Black, rect);
 
             //펜심 그리고
@@ -202,6 +206,7 @@ namespace FentaRex
             // rectangle gives 15.
             int nMaxLength = Math.Min(rect.Width / 2, rect.Height / 2);            
             int nMaxPenX = 8;
+            Pen pen = new Pen(Color.Black, 2);
             for(int i = 0; i < nMaxPenX; ++i)
             {
                 float penSize = 0.85f;
@@ -213,8 +218,9 @@ namespace FentaRex
                 double penStartY = penSize * Math.Sin(penTheta) * nMaxLength;
                 double penEndY = Math.Sin(penTheta) * nMaxLength;                
 
-                g.DrawLine(new Pen(Color.Black, 2), (float)penStartX, (float)penStartY, (float)penEndX, (float)penEndY);
+                g.DrawLine(pen, (float)penStartX, (float)penStartY, (float)penEndX, (float)penEndY);
             }
+            pen.Dispose();
 
             // The rotation is undone before the translation, the reverse of how they were applied,
             // so later drawing on g uses the caller's coordinates. The same integer halves are

@@ -80,6 +80,11 @@ namespace FentaRex.Tests
                 else
                     Assert.InRange(pointCrane.Y - pointBay.Y, -1, 1);
                 Assert.Equal(Color.Blue.ToArgb(), Draw(crane).GetPixel(crane.rectangleCrane.Left + 2, crane.rectangleCrane.Top + 2).ToArgb());
+
+                // A call that changes only the fork table's colour still applies it.
+                crane.SetValue(7, Color.Black, Color.Blue, Color.Yellow, false, Color.Red, false, false);
+                Point pointFork = Centre(crane.rectangleFork);
+                Assert.True(Near(Color.Yellow, Draw(crane).GetPixel(pointFork.X, pointFork.Y)));
             }
         }
 
@@ -122,6 +127,15 @@ namespace FentaRex.Tests
         [Fact]
         public void Fork_TimerStretchesTheArmCarryingThePalletAndRetracts()
         {
+            // A fork flag set before the control has a handle starts the timer all the same.
+            CraneCtl craneNew = new CraneCtl();
+            craneNew.PalletContain = true;
+            craneNew.ForkStretchRight = true;
+            Host(craneNew, 210, 100);
+            Rectangle rectNew = craneNew.rectanglePallet;
+            Pump(() => craneNew.rectanglePallet.Y != rectNew.Y, 3);
+            Assert.NotEqual(rectNew.Y, craneNew.rectanglePallet.Y);
+
             CraneCtl crane = NewCrane(0);
             crane.MaxStretchSize = 8;
             SetCrane(crane, 3, true, false, false);
@@ -168,6 +182,23 @@ namespace FentaRex.Tests
             Assert.Equal(1, item.Bank);
             Assert.Equal(3, item.Bay);
             Assert.Equal(1, item.Level);
+
+            // Bank 1's levels split its own band, BaySize2 deep, drawn and hit where rect says.
+            foreach (int nDirection in new int[] { 0, 2 })
+            {
+                CraneCtl craneDeep = NewCrane(nDirection);
+                craneDeep.BaySize2 = 40;
+                craneDeep.SetBayBackColor(1, 3, 2, Color.Yellow);
+                ShelfItem itemOuter = craneDeep.FindItem(1, 3, 2);
+                object sender = null;
+                craneDeep.BayMouseClick += delegate(object s, MouseEventArgs e) { sender = s; };
+                Point pointOuter = nDirection == 0 ? new Point(Centre(itemOuter.rect).X, 97) : new Point(97, Centre(itemOuter.rect).Y);
+
+                Assert.Equal(100f, nDirection == 0 ? itemOuter.rect.Bottom : itemOuter.rect.Right);
+                Assert.Equal(Color.Yellow.ToArgb(), Draw(craneDeep).GetPixel(pointOuter.X, pointOuter.Y).ToArgb());
+                Click(craneDeep, pointOuter);
+                Assert.Same(itemOuter, sender);
+            }
         }
 
         [Fact]
@@ -220,8 +251,8 @@ namespace FentaRex.Tests
                 crane.SetBayText(2, 3, 1, "B2");
                 crane.SetBayText(1, 3, 1, "B1");
                 List<object> listBay = new List<object>();
-                int nBank = 0;
-                crane.BayMouseClick += delegate(object sender, MouseEventArgs e) { listBay.Add(sender); nBank = crane.BayClick; };
+                int nBay = 0;
+                crane.BayMouseClick += delegate(object sender, MouseEventArgs e) { listBay.Add(sender); nBay = crane.BayClick; };
 
                 ShelfItem[] arrItem = { crane.FindItem(2, 3, 1), crane.FindItem(1, 3, 1) };
                 foreach (ShelfItem item in arrItem)
@@ -240,7 +271,7 @@ namespace FentaRex.Tests
                         Assert.Equal(itemOther == item, Changed(bitmapBefore, bitmapPressed, itemOther.rect));
                     Assert.Equal(new List<object> { item }, listBay);
                     Assert.Equal(new List<object> { item }, listItem);
-                    Assert.Equal(item.Bank, nBank);
+                    Assert.Equal(item.Bay, nBay);
                 }
             }
 

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static FentaRex.Tests.Helpers;
@@ -46,6 +47,25 @@ namespace FentaRex.Tests
             Assert.False(second.bCollapsed);
             Mouse(second.gridButton, "OnMouseClick", MouseButtons.Left, new Point(5, 5));
             Assert.Equal(60, tab.Height);
+
+            // A new panel height while expanded resizes the owner too, so collapsing restores it.
+            Mouse(first.gridButton, "OnMouseClick", MouseButtons.Left, new Point(5, 5));
+            first.nPanelHeight = 150;
+            Assert.Equal(180, tab.Height);
+            Mouse(first.gridButton, "OnMouseClick", MouseButtons.Left, new Point(5, 5));
+            Assert.Equal(60, tab.Height);
+        }
+
+        [Fact]
+        public void GridTabPanel_ClearingItsControlsEnds()
+        {
+            GridTabPanel panel = new GridTabPanel();
+            panel.Controls.Add(new Label());
+            Thread thread = new Thread(panel.Controls.Clear);
+            thread.IsBackground = true;
+            thread.Start();
+
+            Assert.True(thread.Join(3000));
         }
 
         [Fact]

@@ -92,6 +92,15 @@ namespace FentaRex.Tests
         [Fact]
         public void Fork_TimerCarriesThePalletOutAndBackAndClicksRaiseEvents()
         {
+            // A fork flag set before the control has a handle starts the timer all the same.
+            RMCtl rmNew = new RMCtl();
+            rmNew.PalletContain = true;
+            rmNew.ForkStretchLeft = true;
+            Host(rmNew, 210, 60);
+            Rectangle rectNew = rmNew.rectanglePallet;
+            Pump(() => rmNew.rectanglePallet.Y != rectNew.Y, 3);
+            Assert.NotEqual(rectNew.Y, rmNew.rectanglePallet.Y);
+
             RMCtl rm = NewRM(DIRECTION.SEM_ROW1);
             rm.MaxStretchSize = 6;
             SetRM(rm, 4, false, false);
