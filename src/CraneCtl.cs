@@ -28,8 +28,8 @@ namespace FentaRex
             private bool m_bForkStretchLeft = false, m_bForkStretchRight = false;
             private Color m_colorBay = Color.FromArgb(128, 192, 192), m_colorFlate = Color.LightGray, m_colorRail = Color.Black,
                 m_colorCrane = Color.White;
-            private int m_nMouseClickCrane = 0;
-            private int m_nMouseClickShelf = 0;
+            private int m_nMouseClickCrane = MOUSE_NOTCLICK;
+            private int m_nMouseClickShelf = MOUSE_NOTCLICK;
             private int m_nBankClick = 0, m_nBayClick = 0, m_nLevelClick = 0;
             private Timer m_timer = new Timer();
             private bool m_bLock = false;
@@ -369,22 +369,22 @@ namespace FentaRex
                 // Codes 2 and 3 mean the release happened over the pressed item, so a click is
                 // raised. Code 1 means the mouse was dragged off, so the state is cleared and no
                 // event is raised.
-                if (m_pallet.m_nMouseClick == 2 || m_pallet.m_nMouseClick == 3)
+                if (m_pallet.m_nMouseClick == MOUSE_LCLICK || m_pallet.m_nMouseClick == MOUSE_RCLICK)
                 {
-                    m_pallet.m_nMouseClick = 0;
+                    m_pallet.m_nMouseClick = MOUSE_NOTCLICK;
                     PalletMouseClick.Invoke(this, e);
                     RefreshControl();
                 }
-                else if (m_nMouseClickCrane == 2 || m_nMouseClickCrane == 3)
+                else if (m_nMouseClickCrane == MOUSE_LCLICK || m_nMouseClickCrane == MOUSE_RCLICK)
                 {
-                    m_nMouseClickCrane = 0;
+                    m_nMouseClickCrane = MOUSE_NOTCLICK;
                     CraneMouseClick.Invoke(this, e);
                     RefreshControl();
                 }
-                else if (m_pallet.m_nMouseClick == 1 || m_nMouseClickCrane == 1)
+                else if (m_pallet.m_nMouseClick == MOUSE_LCLICKOUT || m_nMouseClickCrane == MOUSE_LCLICKOUT)
                 {
-                    m_pallet.m_nMouseClick = 0;
-                    m_nMouseClickCrane = 0;
+                    m_pallet.m_nMouseClick = MOUSE_NOTCLICK;
+                    m_nMouseClickCrane = MOUSE_NOTCLICK;
                     RefreshControl();
                 }
                 else if (m_nBankClick != 0 || m_nBayClick != 0 || m_nLevelClick != 0)
@@ -401,7 +401,7 @@ namespace FentaRex
                     m_nBankClick = 0;
                     m_nBayClick = 0;
                     m_nLevelClick = 0;
-                    m_nMouseClickShelf = 0;
+                    m_nMouseClickShelf = MOUSE_NOTCLICK;
 
                     RefreshControl();
                 }
@@ -435,9 +435,9 @@ namespace FentaRex
                     if (rectMousePoint.IntersectsWith(rect))
                     {
                         if (bLeftClcik)
-                            m_pallet.m_nMouseClick = 2;
+                            m_pallet.m_nMouseClick = MOUSE_LCLICK;
                         else
-                            m_pallet.m_nMouseClick = 3;
+                            m_pallet.m_nMouseClick = MOUSE_RCLICK;
 
                         return true;
                     }
@@ -449,9 +449,9 @@ namespace FentaRex
                     if (rectMousePoint.IntersectsWith(rect))
                     {
                         if (bLeftClcik)
-                            m_nMouseClickCrane = 2;
+                            m_nMouseClickCrane = MOUSE_LCLICK;
                         else
-                            m_nMouseClickCrane = 3;
+                            m_nMouseClickCrane = MOUSE_RCLICK;
 
                         return true;
                     }
@@ -471,41 +471,41 @@ namespace FentaRex
             private bool CraneMouseMove(Rectangle rectMousePoint)
             {
                 Rectangle rect = rectanglePallet;
-                if (!rect.IsEmpty && m_pallet.m_nMouseClick != 0 && m_pallet.m_nMouseClick != 3)
+                if (!rect.IsEmpty && m_pallet.m_nMouseClick != MOUSE_NOTCLICK && m_pallet.m_nMouseClick != MOUSE_RCLICK)
                 {
                     if (rectMousePoint.IntersectsWith(rect))
                     {
-                        if (m_pallet.m_nMouseClick == 2) return false;
+                        if (m_pallet.m_nMouseClick == MOUSE_LCLICK) return false;
 
-                        m_pallet.m_nMouseClick = 2;
+                        m_pallet.m_nMouseClick = MOUSE_LCLICK;
                         return true;
                     }
                     else
                     {
-                        if (m_pallet.m_nMouseClick == 1) return false;
+                        if (m_pallet.m_nMouseClick == MOUSE_LCLICKOUT) return false;
 
-                        m_pallet.m_nMouseClick = 1;
+                        m_pallet.m_nMouseClick = MOUSE_LCLICKOUT;
                         return true;
                     }
                 }
 
                 rect = rectangleCrane;
-                if (!rect.IsEmpty && m_nMouseClickCrane != 0 && m_nMouseClickCrane != 3)
+                if (!rect.IsEmpty && m_nMouseClickCrane != MOUSE_NOTCLICK && m_nMouseClickCrane != MOUSE_RCLICK)
                 {
                     if (rectMousePoint.IntersectsWith(rect))
                     {
-                        if (m_nMouseClickCrane == 2)
+                        if (m_nMouseClickCrane == MOUSE_LCLICK)
                             return false;
 
-                        m_nMouseClickCrane = 2;
+                        m_nMouseClickCrane = MOUSE_LCLICK;
                         return true;
                     }
                     else
                     {
-                        if (m_nMouseClickCrane == 1)
+                        if (m_nMouseClickCrane == MOUSE_LCLICKOUT)
                             return false;
 
-                        m_nMouseClickCrane = 1;
+                        m_nMouseClickCrane = MOUSE_LCLICKOUT;
                         return true;
                     }
                 }
@@ -549,14 +549,14 @@ namespace FentaRex
                                     // downward from the outer edge, so screen row 0 is the highest
                                     // level.
                                     m_nLevelClick = (m_nLevelCount - nLevelCounter);
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 else
                                 {
                                     m_nBankClick = 2;
                                     m_nBayClick = m_nBayCount - nBayCounter;
                                     m_nLevelClick = (m_nLevelCount - nLevelCounter);
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 return true;
                             }
@@ -576,14 +576,14 @@ namespace FentaRex
                                     m_nBankClick = 1;
                                     m_nBayClick = nBayCounter + 1;
                                     m_nLevelClick = nLevelCounter + 1;
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 else
                                 {
                                     m_nBankClick = 1;
                                     m_nBayClick = m_nBayCount - nBayCounter;
                                     m_nLevelClick = nLevelCounter + 1;
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 return true;
                             }
@@ -606,14 +606,14 @@ namespace FentaRex
                                     m_nBankClick = 2;
                                     m_nBayClick = nBayCounter + 1;
                                     m_nLevelClick = (m_nLevelCount - nLevelCounter);
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 else
                                 {
                                     m_nBankClick = 2;
                                     m_nBayClick = m_nBayCount - nBayCounter;
                                     m_nLevelClick = (m_nLevelCount - nLevelCounter);
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 return true;
                             }
@@ -633,14 +633,14 @@ namespace FentaRex
                                     m_nBankClick = 1;
                                     m_nBayClick = nBayCounter + 1;
                                     m_nLevelClick = nLevelCounter + 1;
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 else
                                 {
                                     m_nBankClick = 1;
                                     m_nBayClick = m_nBayCount - nBayCounter;
                                     m_nLevelClick = nLevelCounter + 1;
-                                    m_nMouseClickShelf = bLeftClick ? 2 : 3;
+                                    m_nMouseClickShelf = bLeftClick ? MOUSE_LCLICK : MOUSE_RCLICK;
                                 }
                                 return true;
                             }
@@ -748,12 +748,12 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 0)
                             {
-                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == m_nLevelCount - nLevelCounter && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == m_nLevelCount - nLevelCounter && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else
                             {
-                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
 
@@ -777,12 +777,12 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 0)
                             {
-                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else
                             {
-                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
 
@@ -806,12 +806,12 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 2)
                             {
-                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else
                             {
-                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 2 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == (m_nLevelCount - nLevelCounter) && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
 
@@ -833,12 +833,12 @@ namespace FentaRex
 
                             if (m_nCraneDirection == 2)
                             {
-                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == nBayCounter + 1 && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
                             else
                             {
-                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == 2;
+                                bool bMouseClick = m_nBankClick == 1 && m_nBayClick == m_nBayCount - nBayCounter && m_nLevelClick == nLevelCounter + 1 && m_nMouseClickShelf == MOUSE_LCLICK;
                                 DrawRectangle(g, item == null ? m_colorBay : item.BackColor, rectBay, bMouseClick);
                             }
 
@@ -888,7 +888,7 @@ namespace FentaRex
                 Rectangle rectCrane = rectangleCrane;
                 if (!rectCrane.IsEmpty)
                 {
-                    DrawRectangle(g, m_colorCrane, rectCrane, m_nMouseClickCrane == 2);
+                    DrawRectangle(g, m_colorCrane, rectCrane, m_nMouseClickCrane == MOUSE_LCLICK);
                     PaintWheel(g, rectCrane);
                 }
             }

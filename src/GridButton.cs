@@ -11,7 +11,7 @@ namespace FentaRex
         // 1 : mouse move
         // 2 : left click
         // 3 : right click
-        private int m_nMouseClickButton = 0;
+        private int m_nMouseClickButton = MOUSE_NOTCLICK;
         private bool m_bDisableAction = false;
         public GridButton()
             : base()
@@ -24,7 +24,7 @@ namespace FentaRex
 
             // The pressed look shows only while a left press is held over the button and actions
             // are enabled.
-            DrawRectangleBtn(e.Graphics, BackColor, ClientRectangle, !DisableAction && m_nMouseClickButton == 2);
+            DrawRectangleBtn(e.Graphics, BackColor, ClientRectangle, !DisableAction && m_nMouseClickButton == MOUSE_LCLICK);
 
             DrawString(e.Graphics, ClientRectangle);
         }
@@ -34,20 +34,20 @@ namespace FentaRex
 
             if (e.Button == MouseButtons.Left)
             {
-                m_nMouseClickButton = 2;
+                m_nMouseClickButton = MOUSE_LCLICK;
                 RefreshControl();
             }
             else if(e.Button == MouseButtons.Right)
-                m_nMouseClickButton = 3;
+                m_nMouseClickButton = MOUSE_RCLICK;
         }
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
 
             // Any release clears the state, including a left press dragged outside the button.
-            if (m_nMouseClickButton != 0)
+            if (m_nMouseClickButton != MOUSE_NOTCLICK)
             {
-                m_nMouseClickButton = 0;
+                m_nMouseClickButton = MOUSE_NOTCLICK;
                 RefreshControl();
             }
         }
@@ -58,19 +58,19 @@ namespace FentaRex
 
             // Only left presses are tracked on move: inside the button it is 2 (pressed look),
             // outside it is 1 (normal look). The early returns avoid repainting on every move.
-            if (m_nMouseClickButton != 0 && m_nMouseClickButton != 3)
+            if (m_nMouseClickButton != MOUSE_NOTCLICK && m_nMouseClickButton != MOUSE_RCLICK)
             {                
                 Rectangle rectMousePoint = new Rectangle(e.X, e.Y, 1, 1);
                 if (ClientRectangle.IntersectsWith(rectMousePoint))
                 {
-                    if (m_nMouseClickButton == 2) return;
-                    m_nMouseClickButton = 2;
+                    if (m_nMouseClickButton == MOUSE_LCLICK) return;
+                    m_nMouseClickButton = MOUSE_LCLICK;
                     RefreshControl();
                 }
                 else
                 {
-                    if (m_nMouseClickButton == 1) return;
-                    m_nMouseClickButton = 1;
+                    if (m_nMouseClickButton == MOUSE_LCLICKOUT) return;
+                    m_nMouseClickButton = MOUSE_LCLICKOUT;
                     RefreshControl();
                 }
             }

@@ -57,7 +57,7 @@ namespace FentaRex
         /// The pallet's m_nMouseClick uses the same codes. 2 and 3 are set on mouse down, 1 when a
         /// left-pressed pointer drags off the item, and 0 clears the state.
         /// </summary>
-        private int m_nMouseClickCrane = 0;     // 0: 없음, 1: 위에, 2: 클릭, 3: 우측 클릭
+        private int m_nMouseClickCrane = MOUSE_NOTCLICK;     // 0: 없음, 1: 위에, 2: 클릭, 3: 우측 클릭
 
         private int m_nBankClick = 0;
 
@@ -176,7 +176,7 @@ namespace FentaRex
 
             if (!rectCrane.IsEmpty)
             {
-                DrawRectangle(g, m_colorCrane, rectCrane, m_nMouseClickCrane == 2);
+                DrawRectangle(g, m_colorCrane, rectCrane, m_nMouseClickCrane == MOUSE_LCLICK);
                 PaintWheel(g, rectCrane);
             }
         }
@@ -979,22 +979,22 @@ namespace FentaRex
             // The pallet takes precedence over the crane. Only a press that is still over the item
             // (2 or 3) raises a click event. A press dragged off the item (1) only clears the
             // state.
-            if (m_pallet.m_nMouseClick == 2 || m_pallet.m_nMouseClick == 3)
+            if (m_pallet.m_nMouseClick == MOUSE_LCLICK || m_pallet.m_nMouseClick == MOUSE_RCLICK)
             {
-                m_pallet.m_nMouseClick = 0;
+                m_pallet.m_nMouseClick = MOUSE_NOTCLICK;
                 PalletMouseClick(this, e);
                 RefreshControl();
             }
-            else if (m_nMouseClickCrane == 2 || m_nMouseClickCrane == 3)
+            else if (m_nMouseClickCrane == MOUSE_LCLICK || m_nMouseClickCrane == MOUSE_RCLICK)
             {
-                m_nMouseClickCrane = 0;
+                m_nMouseClickCrane = MOUSE_NOTCLICK;
                 CraneMouseClick(this, e);
                 RefreshControl();
             }
-            else if (m_pallet.m_nMouseClick == 1 || m_nMouseClickCrane == 1)
+            else if (m_pallet.m_nMouseClick == MOUSE_LCLICKOUT || m_nMouseClickCrane == MOUSE_LCLICKOUT)
             {
-                m_pallet.m_nMouseClick = 0;
-                m_nMouseClickCrane = 0;
+                m_pallet.m_nMouseClick = MOUSE_NOTCLICK;
+                m_nMouseClickCrane = MOUSE_NOTCLICK;
                 RefreshControl();
             }
         }
@@ -1028,9 +1028,9 @@ namespace FentaRex
                 if (rectMousePoint.IntersectsWith(rect))
                 {
                     if (bLeftClcik)
-                        m_pallet.m_nMouseClick = 2;
+                        m_pallet.m_nMouseClick = MOUSE_LCLICK;
                     else
-                        m_pallet.m_nMouseClick = 3;
+                        m_pallet.m_nMouseClick = MOUSE_RCLICK;
                     return true;
                 }
             }
@@ -1042,9 +1042,9 @@ namespace FentaRex
                 if (rectMousePoint.IntersectsWith(rect))
                 {
                     if (bLeftClcik)
-                        m_nMouseClickCrane = 2;
+                        m_nMouseClickCrane = MOUSE_LCLICK;
                     else
-                        m_nMouseClickCrane = 3;
+                        m_nMouseClickCrane = MOUSE_RCLICK;
                     return true;
                 }
             }
@@ -1057,44 +1057,44 @@ namespace FentaRex
 
             // Hover tracking runs only while a left press is active. It toggles between 2 and 1 as
             // the pointer enters and leaves, and returns true only when the state changes.
-            if (!rect.IsEmpty && m_pallet.m_nMouseClick != 0 && m_pallet.m_nMouseClick != 3)
+            if (!rect.IsEmpty && m_pallet.m_nMouseClick != MOUSE_NOTCLICK && m_pallet.m_nMouseClick != MOUSE_RCLICK)
             {
                 if (rectMousePoint.IntersectsWith(rect))
                 {
-                    if (m_pallet.m_nMouseClick == 2)
+                    if (m_pallet.m_nMouseClick == MOUSE_LCLICK)
                         return false;
 
-                    m_pallet.m_nMouseClick = 2;
+                    m_pallet.m_nMouseClick = MOUSE_LCLICK;
                     return true;
                 }
                 else
                 {
-                    if (m_pallet.m_nMouseClick == 1)
+                    if (m_pallet.m_nMouseClick == MOUSE_LCLICKOUT)
                         return false;
 
-                    m_pallet.m_nMouseClick = 1;
+                    m_pallet.m_nMouseClick = MOUSE_LCLICKOUT;
                     return true;
                 }
             }
             else
             {
                 rect = rectangleCrane;
-                if (!rect.IsEmpty && m_nMouseClickCrane != 0 && m_nMouseClickCrane != 3)
+                if (!rect.IsEmpty && m_nMouseClickCrane != MOUSE_NOTCLICK && m_nMouseClickCrane != MOUSE_RCLICK)
                 {
                     if (rectMousePoint.IntersectsWith(rect))
                     {
-                        if (m_nMouseClickCrane == 2)
+                        if (m_nMouseClickCrane == MOUSE_LCLICK)
                             return false;
 
-                        m_nMouseClickCrane = 2;
+                        m_nMouseClickCrane = MOUSE_LCLICK;
                         return true;
                     }
                     else
                     {
-                        if (m_nMouseClickCrane == 1)
+                        if (m_nMouseClickCrane == MOUSE_LCLICKOUT)
                             return false;
 
-                        m_nMouseClickCrane = 1;
+                        m_nMouseClickCrane = MOUSE_LCLICKOUT;
                         return true;
                     }
                 }

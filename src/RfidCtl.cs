@@ -11,7 +11,7 @@ namespace FentaRex
     /// </summary>
     public class RfidCtl : UnitCtl
     {
-        int m_nMouseClick = 0;
+        int m_nMouseClick = MOUSE_NOTCLICK;
 
         public RfidCtl()
         {
@@ -37,8 +37,8 @@ namespace FentaRex
 
             // Swapping the ring colours while pressed makes it look pushed in; the second ring is
             // 2 pixels larger and is partly clipped by the region.
-            Pen penInner = new Pen((m_nMouseClick == 2) ? Color.White : Color.Black, 2);
-            Pen penOuter = new Pen((m_nMouseClick == 2) ? Color.Black : Color.White, 2);
+            Pen penInner = new Pen((m_nMouseClick == MOUSE_LCLICK) ? Color.White : Color.Black, 2);
+            Pen penOuter = new Pen((m_nMouseClick == MOUSE_LCLICK) ? Color.Black : Color.White, 2);
             e.Graphics.DrawEllipse(penInner, 0, 0, this.Width,     this.Height);
             e.Graphics.DrawEllipse(penOuter, 0, 0, this.Width + 2, this.Height + 2);
             penInner.Dispose();
@@ -51,20 +51,20 @@ namespace FentaRex
 
             if(e.Button == MouseButtons.Left)
             {
-                m_nMouseClick = 2;
+                m_nMouseClick = MOUSE_LCLICK;
                 RefreshControl();
             }
             else if(e.Button == MouseButtons.Right)
-                m_nMouseClick = 3;
+                m_nMouseClick = MOUSE_RCLICK;
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
 
-            if(m_nMouseClick != 0)
+            if(m_nMouseClick != MOUSE_NOTCLICK)
             {
-                m_nMouseClick = 0;
+                m_nMouseClick = MOUSE_NOTCLICK;
                 RefreshControl();
             }
         }
@@ -75,21 +75,21 @@ namespace FentaRex
 
             // Only a left press tracks the pointer leaving and re-entering the ellipse; repaints
             // happen only when the state actually changes.
-            if((m_nMouseClick != 0) && (m_nMouseClick != 3))
+            if((m_nMouseClick != MOUSE_NOTCLICK) && (m_nMouseClick != MOUSE_RCLICK))
             {
                 GraphicsPath gp = path;
                 bool bVisible = gp.IsVisible(e.X, e.Y);
                 gp.Dispose();
                 if(bVisible)
                 {
-                    if(m_nMouseClick == 2) return;
-                    m_nMouseClick = 2;
+                    if(m_nMouseClick == MOUSE_LCLICK) return;
+                    m_nMouseClick = MOUSE_LCLICK;
                     RefreshControl();
                 }
                 else
                 {
-                    if(m_nMouseClick == 1) return;
-                    m_nMouseClick = 1;
+                    if(m_nMouseClick == MOUSE_LCLICKOUT) return;
+                    m_nMouseClick = MOUSE_LCLICKOUT;
                     RefreshControl();
                 }
             }

@@ -74,7 +74,7 @@ namespace FentaRex
         // 1 : mouse move
         // 2 : left click
         // 3 : right click
-        private int m_nMouseClickTrack = 0;
+        private int m_nMouseClickTrack = MOUSE_NOTCLICK;
 
         public TrackCtl()
             : base()
@@ -154,7 +154,7 @@ namespace FentaRex
             if (Width <= 0 || Height <= 0)
                 return;
 
-            DrawRectangleBtn(e.Graphics, BackColor, ClientRectangle, m_nMouseClickTrack == 2);
+            DrawRectangleBtn(e.Graphics, BackColor, ClientRectangle, m_nMouseClickTrack == MOUSE_LCLICK);
 
             PaintPallet(e.Graphics);
 
@@ -195,21 +195,21 @@ namespace FentaRex
             // Release order matches the press order. A pallet press that is still 2 or 3 raises
             // OnPalletMouseClick with the release location; a press dragged off the pallet is at 1
             // and raises nothing.
-            if (m_pallet.m_nMouseClick == 2 || m_pallet.m_nMouseClick == 3)
+            if (m_pallet.m_nMouseClick == MOUSE_LCLICK || m_pallet.m_nMouseClick == MOUSE_RCLICK)
             {
-                m_pallet.m_nMouseClick = 0;
+                m_pallet.m_nMouseClick = MOUSE_NOTCLICK;
                 OnPalletMouseClick(this, e);
                 RefreshControl();
             }
-            else if (m_nMouseClickTrack == 2 || m_nMouseClickTrack == 3)
+            else if (m_nMouseClickTrack == MOUSE_LCLICK || m_nMouseClickTrack == MOUSE_RCLICK)
             {
-                m_nMouseClickTrack = 0;
+                m_nMouseClickTrack = MOUSE_NOTCLICK;
                 RefreshControl();
             }
-            else if (m_pallet.m_nMouseClick == 1 || m_nMouseClickTrack == 1)
+            else if (m_pallet.m_nMouseClick == MOUSE_LCLICKOUT || m_nMouseClickTrack == MOUSE_LCLICKOUT)
             {
-                m_pallet.m_nMouseClick = 0;
-                m_nMouseClickTrack = 0;
+                m_pallet.m_nMouseClick = MOUSE_NOTCLICK;
+                m_nMouseClickTrack = MOUSE_NOTCLICK;
             }
         }
 
@@ -222,37 +222,37 @@ namespace FentaRex
 
             // States 2 and 1 toggle as the cursor leaves or re-enters the hit area, so the pressed
             // look follows the cursor. Right presses (3) are never tracked.
-            if (m_pallet.m_nMouseClick != 0 && m_pallet.m_nMouseClick != 3)
+            if (m_pallet.m_nMouseClick != MOUSE_NOTCLICK && m_pallet.m_nMouseClick != MOUSE_RCLICK)
             {
                 if (rectMousePoint.IntersectsWith(rectanglePallet))
                 {
                     // Returns early when the state is unchanged so continuous moves do not
                     // repaint.
-                    if (m_pallet.m_nMouseClick == 2) return;
-                    m_pallet.m_nMouseClick = 2;
+                    if (m_pallet.m_nMouseClick == MOUSE_LCLICK) return;
+                    m_pallet.m_nMouseClick = MOUSE_LCLICK;
                     bPaint = true;
                 }
                 else
                 {
-                    if (m_pallet.m_nMouseClick == 1) return;
-                    m_pallet.m_nMouseClick = 1;
+                    if (m_pallet.m_nMouseClick == MOUSE_LCLICKOUT) return;
+                    m_pallet.m_nMouseClick = MOUSE_LCLICKOUT;
                     bPaint = true;
                 }
             }
-            else if (m_nMouseClickTrack != 0 && m_nMouseClickTrack != 3)
+            else if (m_nMouseClickTrack != MOUSE_NOTCLICK && m_nMouseClickTrack != MOUSE_RCLICK)
             {
                 // Leaving the control while the button is held still reaches here because Windows
                 // Forms captures the mouse on press.
                 if (rectMousePoint.IntersectsWith(ClientRectangle))
                 {
-                    if (m_nMouseClickTrack == 2) return;
-                    m_nMouseClickTrack = 2;
+                    if (m_nMouseClickTrack == MOUSE_LCLICK) return;
+                    m_nMouseClickTrack = MOUSE_LCLICK;
                     bPaint = true;
                 }
                 else
                 {
-                    if (m_nMouseClickTrack == 1) return;
-                    m_nMouseClickTrack = 1;
+                    if (m_nMouseClickTrack == MOUSE_LCLICKOUT) return;
+                    m_nMouseClickTrack = MOUSE_LCLICKOUT;
                     bPaint = true;
                 }
             }
@@ -265,8 +265,8 @@ namespace FentaRex
         {
             if (rectMousePoint.IntersectsWith(ClientRectangle))
             {
-                if (bLeftClick) m_nMouseClickTrack = 2;
-                else m_nMouseClickTrack = 3;
+                if (bLeftClick) m_nMouseClickTrack = MOUSE_LCLICK;
+                else m_nMouseClickTrack = MOUSE_RCLICK;
                 return true;
             }
             return false;
@@ -279,8 +279,8 @@ namespace FentaRex
 
             if (rectMousePoint.IntersectsWith(rectanglePallet))
             {
-                if (bLeftClick) m_pallet.m_nMouseClick = 2;
-                else m_pallet.m_nMouseClick = 3;
+                if (bLeftClick) m_pallet.m_nMouseClick = MOUSE_LCLICK;
+                else m_pallet.m_nMouseClick = MOUSE_RCLICK;
                 return true;
             }
             return false;
@@ -1052,7 +1052,7 @@ namespace FentaRex
         /// Same mouse state codes as the tracks: 0 none, 1 pressed but dragged off, 2 left press, 3
         /// right press.
         /// </summary>
-        public int m_nMouseClick = 0;
+        public int m_nMouseClick = UnitCtl.MOUSE_NOTCLICK;
         public Color m_color = new Color();
         public bool m_bContain = false;
 

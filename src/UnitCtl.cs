@@ -150,7 +150,7 @@ namespace FentaRex
             if (rectPallet.Height <= 0 || rectPallet.Width <= 0)
                 return;
 
-            DrawRectangleBtn(g, pallet.color, rectPallet, pallet.m_nMouseClick == 2);
+            DrawRectangleBtn(g, pallet.color, rectPallet, pallet.m_nMouseClick == MOUSE_LCLICK);
         }
 
         public void DrawPallet(Graphics g, Pallet pallet, Rectangle rectPallet, Color colorDefault)
@@ -161,7 +161,7 @@ namespace FentaRex
             if (rectPallet.Height <= 0 || rectPallet.Width <= 0)
                 return;
 
-            DrawRectangleBtn(g, pallet.color, rectPallet, pallet.m_nMouseClick == 2);
+            DrawRectangleBtn(g, pallet.color, rectPallet, pallet.m_nMouseClick == MOUSE_LCLICK);
             
             // Four 4x4 circles mark the corners, each set about 2 pixels in from its corner; Right
             // - 7 and Bottom - 7 allow for Right and Bottom lying one pixel outside.
