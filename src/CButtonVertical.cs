@@ -51,24 +51,24 @@ namespace FentaRex
 		private void  BtnNormal(Graphics grfx)
 		{
 			int		lightnessRate = 125;
-			int		darknesseRate = 1;
+			int		darknessRate = 1;
 			// One band per 250 pixels of height; below 250 pixels each band is 1 pixel and darkens
-			// faster, e.g. height 50 gives darknesseRate 5.
+			// faster, e.g. height 50 gives darknessRate 5.
 			int		height = this.ClientSize.Height/250;
 			if ( height==0 )
 			{
-                // Integer truncation keeps darknesseRate at least 1, since this branch only runs
+                // Integer truncation keeps darknessRate at least 1, since this branch only runs
                 // for heights under 250.
-                darknesseRate = (int)(250 / (float)this.ClientSize.Height);
+                darknessRate = (int)(250 / (float)this.ClientSize.Height);
                 height = 1;
 			}
 			// The extra band covers the remainder left by integer division.
 			int		count = ( this.ClientSize.Height / height ) + 1;
 			for ( int i = 0 ; i < count ; i++ )
 			{
-				int		R = (int)(this.BackColor.R+lightnessRate-i*m_darkness*darknesseRate );
-				int		G = (int)(this.BackColor.G+lightnessRate-i*m_darkness*darknesseRate );
-				int		B = (int)(this.BackColor.B+lightnessRate-i*m_darkness*darknesseRate );
+				int		R = (int)(this.BackColor.R+lightnessRate-i*m_darkness*darknessRate );
+				int		G = (int)(this.BackColor.G+lightnessRate-i*m_darkness*darknessRate );
+				int		B = (int)(this.BackColor.B+lightnessRate-i*m_darkness*darknessRate );
 				if ( R > 255 )
 					R = 255;
 				else if ( R < 0 )

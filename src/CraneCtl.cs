@@ -81,17 +81,17 @@ namespace FentaRex
                 // The 40 ms interval sets the fork animation speed at about 25 pixels per second.
                 m_timer.Interval = 40;
                 m_timer.Tick += new EventHandler(OnTimerTick);
-                BayFontDifault = new Font("Arial Black", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
+                BayFontDefault = new Font("Arial Black", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
             }
 
             #endregion
 
             #region Fonts
-            private Font bayFontDifault;
-            private Font BayFontDifault
+            private Font bayFontDefault;
+            private Font BayFontDefault
             {
-                get { return bayFontDifault; }
-                set { bayFontDifault = value; }
+                get { return bayFontDefault; }
+                set { bayFontDefault = value; }
             }
  
             #endregion
@@ -346,14 +346,14 @@ namespace FentaRex
 
                 base.OnMouseDown(e);
 
-                bool bLeftClcik = e.Button == System.Windows.Forms.MouseButtons.Left;
+                bool bLeftClick = e.Button == System.Windows.Forms.MouseButtons.Left;
                 bool bRefresh = false;
                 Rectangle rectMousePoint = new Rectangle(e.Location, new Size(1, 1));
                 // A hit on the crane or pallet takes priority, so a shelf cell behind it never
                 // registers the same press.
-                if (CraneMouseDown(rectMousePoint, bLeftClcik))
+                if (CraneMouseDown(rectMousePoint, bLeftClick))
                     bRefresh = true;
-                else if (BayMouseDown(rectMousePoint, bLeftClcik))
+                else if (BayMouseDown(rectMousePoint, bLeftClick))
                     bRefresh = true;
 
                 if (bRefresh)
@@ -427,14 +427,14 @@ namespace FentaRex
             /// pressed left button and code 3 marks a pressed other button. Only the first hit is
             /// recorded.
             /// </summary>
-            private bool CraneMouseDown(Rectangle rectMousePoint, bool bLeftClcik)
+            private bool CraneMouseDown(Rectangle rectMousePoint, bool bLeftClick)
             {
                 Rectangle rect = rectanglePallet;
                 if (!rect.IsEmpty)
                 {
                     if (rectMousePoint.IntersectsWith(rect))
                     {
-                        if (bLeftClcik)
+                        if (bLeftClick)
                             m_pallet.m_nMouseClick = MOUSE_LCLICK;
                         else
                             m_pallet.m_nMouseClick = MOUSE_RCLICK;
@@ -448,7 +448,7 @@ namespace FentaRex
                 {
                     if (rectMousePoint.IntersectsWith(rect))
                     {
-                        if (bLeftClcik)
+                        if (bLeftClick)
                             m_nMouseClickCrane = MOUSE_LCLICK;
                         else
                             m_nMouseClickCrane = MOUSE_RCLICK;
@@ -520,7 +520,7 @@ namespace FentaRex
             /// </summary>
             private bool BayMouseDown(RectangleF rectMousePoint, bool bLeftClick)
             {
-                float nBayHeight = BayHeight;
+                float fBayHeight = BayHeight;
                 // The previous cell hit is cleared first, so a press that misses every cell leaves
                 // no stale selection for OnMouseUp.
                 m_nBankClick = 0;
@@ -534,9 +534,9 @@ namespace FentaRex
                         for (int nBayCounter = 0; nBayCounter < m_nBayCount; nBayCounter++)
                         {
                             RectangleF rectBay = new RectangleF(
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize1 / m_nLevelCount * nLevelCounter,
-                                nBayHeight,
+                                fBayHeight,
                                 m_nBaySize1 / m_nLevelCount);
 
                             if (rectMousePoint.IntersectsWith(rectBay))
@@ -564,9 +564,9 @@ namespace FentaRex
                         for (int nBayCounter = 0; nBayCounter < m_nBayCount; nBayCounter++)
                         {
                             RectangleF rectBay = new RectangleF(
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 Height - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
-                                nBayHeight,
+                                fBayHeight,
                                 m_nBaySize2 / m_nLevelCount);
 
                             if (rectMousePoint.IntersectsWith(rectBay))
@@ -595,9 +595,9 @@ namespace FentaRex
                         {
                             RectangleF rectBay = new RectangleF(
                                 m_nBaySize1 / m_nLevelCount * nLevelCounter,
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize1 / m_nLevelCount,
-                                nBayHeight);
+                                fBayHeight);
 
                             if (rectMousePoint.IntersectsWith(rectBay))
                             {
@@ -622,9 +622,9 @@ namespace FentaRex
                         {
                             RectangleF rectBay = new RectangleF(
                                 Width - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize2 / m_nLevelCount,
-                                nBayHeight);
+                                fBayHeight);
 
                             if (rectMousePoint.IntersectsWith(rectBay))
                             {
@@ -659,16 +659,16 @@ namespace FentaRex
             /// </summary>
             protected override void OnSizeChanged(EventArgs e)
             {
-                int nSizeBayHeitght = (2 + m_nBaySize1 + m_nBaySize2 + 2 * 5 + 2 * 5);
+                int nSizeBayHeight = (2 + m_nBaySize1 + m_nBaySize2 + 2 * 5 + 2 * 5);
                 // MinBay is the value left by the last BayHeight read, so this minimum can lag one
                 // layout behind.
                 int nSizeControlHeight = m_nBayCount * 3 + 2 * 5 + (int)this.MinBay;
 
                 if (m_nCraneDirection == 0 || m_nCraneDirection == 1)
                 {
-                    if (this.Height < nSizeBayHeitght)
+                    if (this.Height < nSizeBayHeight)
                     {
-                        this.Height = nSizeBayHeitght;
+                        this.Height = nSizeBayHeight;
                     }
 
                     if (this.Width < nSizeControlHeight)
@@ -678,9 +678,9 @@ namespace FentaRex
                 }
                 else if (m_nCraneDirection == 2 || m_nCraneDirection == 3)
                 {
-                    if (this.Width < nSizeBayHeitght)
+                    if (this.Width < nSizeBayHeight)
                     {
-                        this.Width = nSizeBayHeitght;
+                        this.Width = nSizeBayHeight;
                     }
 
                     if (this.Height < nSizeControlHeight)
@@ -726,7 +726,7 @@ namespace FentaRex
             #region  Paint Bay - Shelfs
             private void PaintBay(Graphics g)
             {
-                float nBayHeight = BayHeight;
+                float fBayHeight = BayHeight;
 
                 for (int nLevelCounter = 0; nLevelCounter < m_nLevelCount; nLevelCounter++)
                 {
@@ -741,9 +741,9 @@ namespace FentaRex
                                 continue;
 
                             RectangleF rectBay = new RectangleF(
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize1 / m_nLevelCount * nLevelCounter,
-                                nBayHeight,
+                                fBayHeight,
                                 m_nBaySize1 / m_nLevelCount);
 
                             if (m_nCraneDirection == 0)
@@ -770,9 +770,9 @@ namespace FentaRex
 
 
                             RectangleF rectBay = new RectangleF(
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 Height - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
-                                nBayHeight,
+                                fBayHeight,
                                 m_nBaySize2 / m_nLevelCount);
 
                             if (m_nCraneDirection == 0)
@@ -800,9 +800,9 @@ namespace FentaRex
 
                             RectangleF rectBay = new RectangleF(
                                 m_nBaySize1 / m_nLevelCount * nLevelCounter,
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize1 / m_nLevelCount,
-                                nBayHeight);
+                                fBayHeight);
 
                             if (m_nCraneDirection == 2)
                             {
@@ -827,9 +827,9 @@ namespace FentaRex
 
                             RectangleF rectBay = new RectangleF(
                                 Width - m_nBaySize2 + m_nBaySize2 / m_nLevelCount * nLevelCounter,
-                                nBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
+                                fBayHeight * (nBayCounter + (m_bEmptyBayStart ? 1 : 0)) + END_WIDTH + (MinBay > 0 ? MinBay / 2 : 0),
                                 m_nBaySize2 / m_nLevelCount,
-                                nBayHeight);
+                                fBayHeight);
 
                             if (m_nCraneDirection == 2)
                             {

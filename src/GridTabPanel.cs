@@ -10,8 +10,8 @@ namespace FentaRex
     /// </summary>
     public class GridTabPanel : Panel
     {
-        GridTabCtl   m_gridTablCtl         = null;  
-        Color        m_colorLabelFore      = Color.Transparent;   
+        GridTabCtl   m_gridTabCtl          = null;  
+        Color        m_colorLabelBack      = Color.Transparent;   
         Color        m_colorLabelSelectedBack = Color.DodgerBlue;   
         GlassButton  m_glassButton          = new GlassButton();
         bool         m_bCollapsed           = true;
@@ -23,17 +23,17 @@ namespace FentaRex
             m_glassButton.Top   = 0;
             m_glassButton.Left  = 0;
             m_glassButton.Width = this.Width;
-            m_glassButton.MouseClick += new MouseEventHandler(m_gridButton_MouseClick);
+            m_glassButton.MouseClick += new MouseEventHandler(m_glassButton_MouseClick);
             this.Controls.Add(m_glassButton);
         }
 
-        protected internal void SetGridTabCtl(GridTabCtl gridTablCtl)
+        protected internal void SetGridTabCtl(GridTabCtl gridTabCtl)
         {
-            m_gridTablCtl = gridTablCtl;
+            m_gridTabCtl = gridTabCtl;
         }
 
 
-        void m_gridButton_MouseClick(object sender, MouseEventArgs e)
+        void m_glassButton_MouseClick(object sender, MouseEventArgs e)
         {
             if(e.Button == MouseButtons.Left)
                 bCollapsed = !bCollapsed;
@@ -66,13 +66,13 @@ namespace FentaRex
         {
             get
             {
-                if(m_gridTablCtl == null)
+                if(m_gridTabCtl == null)
                     return base.MaximumSize;
 
                 if(bCollapsed)
-                    return new Size(m_gridTablCtl.Width, m_glassButton.Height);
+                    return new Size(m_gridTabCtl.Width, m_glassButton.Height);
                 else
-                    return new Size(m_gridTablCtl.Width, nPanelHeight);
+                    return new Size(m_gridTabCtl.Width, nPanelHeight);
             }
             set
             {
@@ -85,13 +85,13 @@ namespace FentaRex
         {
             get
             {
-                if(m_gridTablCtl == null)
+                if(m_gridTabCtl == null)
                     return base.MinimumSize;
 
                 if(bCollapsed)
-                    return new Size(m_gridTablCtl.Width, m_glassButton.Height);
+                    return new Size(m_gridTabCtl.Width, m_glassButton.Height);
                 else
-                    return new Size(m_gridTablCtl.Width, nPanelHeight);
+                    return new Size(m_gridTabCtl.Width, nPanelHeight);
             }
             set
             {
@@ -155,13 +155,12 @@ namespace FentaRex
         [Category("Label")]
         public Color LabelBackColor
         {
-            // Despite its name, m_colorLabelFore holds the collapsed header background.
-            get { return m_colorLabelFore; }
+            get { return m_colorLabelBack; }
             set 
             {
-                if(m_colorLabelFore == value) return;
-                m_colorLabelFore = value;
-                if(bCollapsed) m_glassButton.BackColor = m_colorLabelFore;
+                if(m_colorLabelBack == value) return;
+                m_colorLabelBack = value;
+                if(bCollapsed) m_glassButton.BackColor = m_colorLabelBack;
             }
         }
         [Category("Label")]
@@ -200,7 +199,7 @@ namespace FentaRex
         [Browsable(false)]
         public GlassButton gridButton{get{return m_glassButton;}}
         [Browsable(false)]
-        public GridTabCtl gridTablCtl{get{return m_gridTablCtl;}}
+        public GridTabCtl gridTablCtl{get{return m_gridTabCtl;}}
         
         int SizeChangedValue{get{return m_nSizeChangedValue;}set{m_nSizeChangedValue = value;}}
 
@@ -217,26 +216,26 @@ namespace FentaRex
                 if(m_bCollapsed)
                 {
                     if(m_glassButton != null)
-                        m_glassButton.BackColor = m_colorLabelFore;
+                        m_glassButton.BackColor = m_colorLabelBack;
 
-                    if(m_gridTablCtl != null)
+                    if(m_gridTabCtl != null)
                     {
                         // The owner grows or shrinks by the body height (nPanelHeight minus the
                         // header height). For example, 100 - 30 = 70 pixels.
                         int nTemp = nPanelHeight - m_glassButton.Height;
-                        m_gridTablCtl.Height -= nTemp;
+                        m_gridTabCtl.Height -= nTemp;
                     }
                     this.Height = m_glassButton.Height;
                 }
                 else
                 {
-                    if(m_gridTablCtl != null)
+                    if(m_gridTabCtl != null)
                     {
                         // Siblings collapse first, so each shrinks the owner before this panel
                         // grows it.
-                        foreach(Control control in m_gridTablCtl.Controls)
+                        foreach(Control control in m_gridTabCtl.Controls)
                         {
-                            GridTabPanel gridTabPanel = control as GridTabPanel;;
+                            GridTabPanel gridTabPanel = control as GridTabPanel;
                             if(gridTabPanel == null)
                                 continue;
                             if(gridTabPanel == this)
@@ -247,10 +246,10 @@ namespace FentaRex
                     if(m_glassButton != null)
                         m_glassButton.BackColor = m_colorLabelSelectedBack;
 
-                    if(m_gridTablCtl != null)
+                    if(m_gridTabCtl != null)
                     {
                         int nTemp = nPanelHeight - m_glassButton.Height;
-                        m_gridTablCtl.Height += nTemp;
+                        m_gridTabCtl.Height += nTemp;
                     }
                     this.Height = m_nPanelHeight;
                 }      
@@ -266,8 +265,8 @@ namespace FentaRex
                 if(m_nPanelHeight == value) return;
                 // While expanded, the owner grows or shrinks by the change as well; while
                 // collapsed, only the stored height changes.
-                if(!bCollapsed && m_gridTablCtl != null)
-                    m_gridTablCtl.Height += value - m_nPanelHeight;
+                if(!bCollapsed && m_gridTabCtl != null)
+                    m_gridTabCtl.Height += value - m_nPanelHeight;
                 m_nPanelHeight = value;
                 if(!bCollapsed)
                     this.Height = m_nPanelHeight;

@@ -83,7 +83,7 @@ namespace FentaRex
             set { m_fMinBay = value; }
         }
         private float m_fMinBay;
-        private Font BayFontDifault
+        private Font BayFontDefault
         {
             get { return m_fontBayDefault; }
             set { m_fontBayDefault = value; }
@@ -190,34 +190,34 @@ namespace FentaRex
             {
                 // Wheel length is a percentage of the crane's short side. For example, a width of
                 // 35 gives 35*15/100 = 5 pixels.
-                int nRangle = ((rectCrane.Width * WHEEL_HEIGHT_PERSENT) / 100);
+                int nWheelLength = ((rectCrane.Width * WHEEL_HEIGHT_PERSENT) / 100);
 
-                rectangle = new Rectangle(WHEEL_WIDTH + rectCrane.Left, rectCrane.Top - WHEEL_WIDTH, nRangle, WHEEL_WIDTH);
+                rectangle = new Rectangle(WHEEL_WIDTH + rectCrane.Left, rectCrane.Top - WHEEL_WIDTH, nWheelLength, WHEEL_WIDTH);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
 
-                rectangle = new Rectangle(rectCrane.Right - WHEEL_WIDTH - nRangle, rectCrane.Top - WHEEL_WIDTH, nRangle, WHEEL_WIDTH);
+                rectangle = new Rectangle(rectCrane.Right - WHEEL_WIDTH - nWheelLength, rectCrane.Top - WHEEL_WIDTH, nWheelLength, WHEEL_WIDTH);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
 
-                rectangle = new Rectangle(WHEEL_WIDTH + rectCrane.Left, rectCrane.Bottom, nRangle, WHEEL_WIDTH);
+                rectangle = new Rectangle(WHEEL_WIDTH + rectCrane.Left, rectCrane.Bottom, nWheelLength, WHEEL_WIDTH);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
 
-                rectangle = new Rectangle(rectCrane.Right - WHEEL_WIDTH - nRangle, rectCrane.Bottom, nRangle, WHEEL_WIDTH);
+                rectangle = new Rectangle(rectCrane.Right - WHEEL_WIDTH - nWheelLength, rectCrane.Bottom, nWheelLength, WHEEL_WIDTH);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
             }
             else if (m_nCraneDirection == (int)DIRECTION.SEM_ROW1 || m_nCraneDirection == (int)DIRECTION.SEM_ROW2)
             {
-                int nRangle = ((rectCrane.Height * WHEEL_HEIGHT_PERSENT) / 100);
+                int nWheelLength = ((rectCrane.Height * WHEEL_HEIGHT_PERSENT) / 100);
 
-                rectangle = new Rectangle(rectCrane.Left - WHEEL_WIDTH, rectCrane.Top + WHEEL_WIDTH, WHEEL_WIDTH, nRangle);
+                rectangle = new Rectangle(rectCrane.Left - WHEEL_WIDTH, rectCrane.Top + WHEEL_WIDTH, WHEEL_WIDTH, nWheelLength);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
 
-                rectangle = new Rectangle(rectCrane.Left - WHEEL_WIDTH, rectCrane.Bottom - WHEEL_WIDTH - nRangle, WHEEL_WIDTH, nRangle);
+                rectangle = new Rectangle(rectCrane.Left - WHEEL_WIDTH, rectCrane.Bottom - WHEEL_WIDTH - nWheelLength, WHEEL_WIDTH, nWheelLength);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
 
-                rectangle = new Rectangle(rectCrane.Right, rectCrane.Top + WHEEL_WIDTH, WHEEL_WIDTH, nRangle);
+                rectangle = new Rectangle(rectCrane.Right, rectCrane.Top + WHEEL_WIDTH, WHEEL_WIDTH, nWheelLength);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
 
-                rectangle = new Rectangle(rectCrane.Right, rectCrane.Bottom - WHEEL_WIDTH - nRangle, WHEEL_WIDTH, nRangle);
+                rectangle = new Rectangle(rectCrane.Right, rectCrane.Bottom - WHEEL_WIDTH - nWheelLength, WHEEL_WIDTH, nWheelLength);
                 DrawRectangleBtn(g, Color.DimGray, rectangle, false);
             }
         }
@@ -314,29 +314,29 @@ namespace FentaRex
             get
             {
                 Rectangle rect = new Rectangle();
-                int nA, nB;
+                int nWidth, nHeight;
 
                 if (m_nCraneDirection == (int)DIRECTION.SEM_BANK1 || m_nCraneDirection == (int)DIRECTION.SEM_BANK2)
                 {
-                    nA =  m_nCraneSize;
+                    nWidth =  m_nCraneSize;
                     // The crane spans the gap between the two bay strips. That is the height minus
                     // both bay sizes, a one-pixel spacing on each side and room for a wheel on
                     // each side.
-                    nB = Height - (m_nBaySize1 + m_nBaySize2 + BAY_SPACE_SIZE * 2 + WHEEL_WIDTH * 2);
+                    nHeight = Height - (m_nBaySize1 + m_nBaySize2 + BAY_SPACE_SIZE * 2 + WHEEL_WIDTH * 2);
 
                     if (m_nCraneDirection == (int)DIRECTION.SEM_BANK1)
-                        rect = new Rectangle(END_WIDTH + m_nPosition, m_nBaySize1 + 1 + WHEEL_WIDTH, nA, nB);
+                        rect = new Rectangle(END_WIDTH + m_nPosition, m_nBaySize1 + 1 + WHEEL_WIDTH, nWidth, nHeight);
                     else
-                        rect = new Rectangle(Width - (END_WIDTH + m_nPosition+nA), m_nBaySize1 + 1 + WHEEL_WIDTH, nA, nB);
+                        rect = new Rectangle(Width - (END_WIDTH + m_nPosition+nWidth), m_nBaySize1 + 1 + WHEEL_WIDTH, nWidth, nHeight);
                 }
                 else if (m_nCraneDirection == (int)DIRECTION.SEM_ROW1 || m_nCraneDirection == (int)DIRECTION.SEM_ROW2)
                 {
-                    nB = m_nCraneSize;
-                    nA = Width - (m_nBaySize1 + m_nBaySize2 + BAY_SPACE_SIZE * 2 + WHEEL_WIDTH * 2);
+                    nHeight = m_nCraneSize;
+                    nWidth = Width - (m_nBaySize1 + m_nBaySize2 + BAY_SPACE_SIZE * 2 + WHEEL_WIDTH * 2);
                     if (m_nCraneDirection == (int)DIRECTION.SEM_ROW1)
-                        rect = new Rectangle(m_nBaySize1 + 1 + WHEEL_WIDTH, END_WIDTH + m_nPosition, nA, nB);
+                        rect = new Rectangle(m_nBaySize1 + 1 + WHEEL_WIDTH, END_WIDTH + m_nPosition, nWidth, nHeight);
                     else
-                        rect = new Rectangle(m_nBaySize1 + 1 + WHEEL_WIDTH, Height - (END_WIDTH + m_nPosition + nB), nA, nB);
+                        rect = new Rectangle(m_nBaySize1 + 1 + WHEEL_WIDTH, Height - (END_WIDTH + m_nPosition + nHeight), nWidth, nHeight);
                 }
                 return rect;
             }
@@ -563,7 +563,7 @@ namespace FentaRex
 
         private void OnTimerTick(Object sender, EventArgs e)
         {
-            bool opMove = false;
+            bool bMove = false;
             if (m_bForkStretchLeft)
             {
                 #region Stretch 2
@@ -571,7 +571,7 @@ namespace FentaRex
                 // takes priority when both flags are set.
                 if (m_nArmPosition * -1 != m_nMaxStretchSize)
                 {
-                    opMove = true;
+                    bMove = true;
                     m_nArmPosition += (m_nArmPosition * -1 < m_nMaxStretchSize) ? -1 : 1;
                 }
                 #endregion
@@ -581,7 +581,7 @@ namespace FentaRex
                 #region Stretch 1
                 if (m_nArmPosition != m_nMaxStretchSize)
                 {
-                    opMove = true;
+                    bMove = true;
                     m_nArmPosition += (m_nArmPosition < m_nMaxStretchSize) ? 1 : -1;
                 }
                 #endregion                
@@ -591,19 +591,19 @@ namespace FentaRex
                 // With neither flag set, the arm retracts one pixel per tick back to zero.
                 if (m_nArmPosition < 0)
                 {
-                    opMove = true;
+                    bMove = true;
                     m_nArmPosition++;
                 }
                 else if (m_nArmPosition > 0)
                 {
-                    opMove = true;
+                    bMove = true;
                     m_nArmPosition--;
                 }
             }
 
             // The timer stops on the first tick with no movement, which is when the arm has
             // reached its target.
-            if (!opMove)
+            if (!bMove)
                 m_timer.Stop();
             else
                 RefreshControl();
@@ -1019,7 +1019,7 @@ namespace FentaRex
         /// The pallet is tested first because it is drawn over the crane. Left buttons record 2 and
         /// any other button records 3.
         /// </summary>
-        private bool CraneMouseDown(Rectangle rectMousePoint, bool bLeftClcik)
+        private bool CraneMouseDown(Rectangle rectMousePoint, bool bLeftClick)
         {
             Rectangle rect = rectanglePallet;
 
@@ -1027,7 +1027,7 @@ namespace FentaRex
             {
                 if (rectMousePoint.IntersectsWith(rect))
                 {
-                    if (bLeftClcik)
+                    if (bLeftClick)
                         m_pallet.m_nMouseClick = MOUSE_LCLICK;
                     else
                         m_pallet.m_nMouseClick = MOUSE_RCLICK;
@@ -1041,7 +1041,7 @@ namespace FentaRex
             {
                 if (rectMousePoint.IntersectsWith(rect))
                 {
-                    if (bLeftClcik)
+                    if (bLeftClick)
                         m_nMouseClickCrane = MOUSE_LCLICK;
                     else
                         m_nMouseClickCrane = MOUSE_RCLICK;

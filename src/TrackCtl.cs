@@ -45,7 +45,7 @@ namespace FentaRex
 
         private int m_nRetStnL = 0;
         private int m_nRetStnT = 0;
-        private int m_nnRetStnWidth = 0;
+        private int m_nRetStnWidth = 0;
         private int m_nRetStnHeight = 0;
         
         private int m_nStoHsL = 0;
@@ -717,14 +717,14 @@ namespace FentaRex
         {
             get
             {
-                return m_nnRetStnWidth;
+                return m_nRetStnWidth;
             }
             set
             {
-                if (m_nnRetStnWidth == value)
+                if (m_nRetStnWidth == value)
                     return;
 
-                m_nnRetStnWidth = value;
+                m_nRetStnWidth = value;
                 RefreshControl();
             }
         }
