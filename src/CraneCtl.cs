@@ -659,10 +659,10 @@ namespace FentaRex
             /// </summary>
             protected override void OnSizeChanged(EventArgs e)
             {
-                int nSizeBayHeight = (2 + m_nBaySize1 + m_nBaySize2 + 2 * 5 + 2 * 5);
+                int nSizeBayHeight = (2 + m_nBaySize1 + m_nBaySize2 + END_WIDTH * 2 + END_WIDTH * 2);
                 // MinBay is the value left by the last BayHeight read, so this minimum can lag one
                 // layout behind.
-                int nSizeControlHeight = m_nBayCount * 3 + 2 * 5 + (int)this.MinBay;
+                int nSizeControlHeight = m_nBayCount * 3 + END_WIDTH * 2 + (int)this.MinBay;
 
                 if (m_nCraneDirection == 0 || m_nCraneDirection == 1)
                 {

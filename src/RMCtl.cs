@@ -142,11 +142,11 @@ namespace FentaRex
                 g.DrawLine(pen, 0, 1+y1, Width, 1+y1);
                 g.DrawLine(pen, 0, 1+y2, Width, 1+y2);
 
-                g.FillRectangle(brush, new Rectangle(0, 1+y1-2, 5, 5));
-                g.FillRectangle(brush, new Rectangle(Width - 5, 1 + y1 - 2, 5, 5));
+                g.FillRectangle(brush, new Rectangle(0, 1+y1-END_WIDTH/2, END_WIDTH, END_WIDTH));
+                g.FillRectangle(brush, new Rectangle(Width - END_WIDTH, 1 + y1 - END_WIDTH / 2, END_WIDTH, END_WIDTH));
 
-                g.FillRectangle(brush, new Rectangle(0, 1 + y2 - 2, 5, 5));
-                g.FillRectangle(brush, new Rectangle(Width - 5, 1 + y2 - 2, 5, 5));
+                g.FillRectangle(brush, new Rectangle(0, 1 + y2 - END_WIDTH / 2, END_WIDTH, END_WIDTH));
+                g.FillRectangle(brush, new Rectangle(Width - END_WIDTH, 1 + y2 - END_WIDTH / 2, END_WIDTH, END_WIDTH));
                 pen.Dispose();
                 #endregion
             }
@@ -160,11 +160,11 @@ namespace FentaRex
                 g.DrawLine(pen, 1+m_nBaySize1+x1, 0, 1 + m_nBaySize1+x1, Height);
                 g.DrawLine(pen, 1 + m_nBaySize1+x2, 0, 1 + m_nBaySize1+x2, Height);
 
-                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x1 - 2, 0, 5, 5));
-                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x1 - 2, Height - 5, 5, 5));
+                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x1 - END_WIDTH / 2, 0, END_WIDTH, END_WIDTH));
+                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x1 - END_WIDTH / 2, Height - END_WIDTH, END_WIDTH, END_WIDTH));
 
-                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x2 - 2, 0, 5, 5));
-                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x2 - 2, Height - 5, 5, 5));
+                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x2 - END_WIDTH / 2, 0, END_WIDTH, END_WIDTH));
+                g.FillRectangle(brush, new Rectangle(1+m_nBaySize1 + x2 - END_WIDTH / 2, Height - END_WIDTH, END_WIDTH, END_WIDTH));
                 pen.Dispose();
                 #endregion
             }
@@ -724,9 +724,9 @@ namespace FentaRex
                 // end, divided by the bay count plus any empty end bays. Example: width 210 with
                 // 10 bays gives 200/10 = 20.
                 if (m_nCraneDirection == (int)DIRECTION.SEM_BANK1 || m_nCraneDirection == (int)DIRECTION.SEM_BANK2)
-                    fBayHeight = (Width - 5F - 5F) / (m_nBayCount + (m_bEmptyBayStart?1:0) + (m_bEmptyBayEnd?1:0));
+                    fBayHeight = (Width - END_WIDTH * 2F) / (m_nBayCount + (m_bEmptyBayStart?1:0) + (m_bEmptyBayEnd?1:0));
                 else if (m_nCraneDirection == (int)DIRECTION.SEM_ROW1 || m_nCraneDirection == (int)DIRECTION.SEM_ROW2)
-                    fBayHeight = (Height - 5F - 5F) / (m_nBayCount + (m_bEmptyBayStart?1:0) + (m_bEmptyBayEnd?1:0));
+                    fBayHeight = (Height - END_WIDTH * 2F) / (m_nBayCount + (m_bEmptyBayStart?1:0) + (m_bEmptyBayEnd?1:0));
 
                 // This getter also updates MinBay. When the crane is larger than a bay, the
                 // overflow is spread over all bays so the last position still fits. OnSizeChanged

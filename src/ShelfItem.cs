@@ -103,9 +103,9 @@ namespace FentaRex
                     if(m_nBank == 2)
                     {
                         nLevel = (nLevelCount  - m_nLevel);
-                        // Each bay is offset by 5 pixels, plus one extra bay width when
+                        // Each bay is offset by END_WIDTH, plus one extra bay width when
                         // EmptyBayStart is set, plus half of MinBay when MinBay is positive.
-                        re = new RectangleF(fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + 5 + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0), 
+                        re = new RectangleF(fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + CraneCtl.END_WIDTH + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0), 
                                             m_craneCtl.BaySize1 / m_craneCtl.LevelCount * nLevel, 
                                             fBayHeight, m_craneCtl.BaySize1 / m_craneCtl.LevelCount);
                     }
@@ -114,7 +114,7 @@ namespace FentaRex
                         // Other banks are level 1-based, starting at slot 0 and stacking away from
                         // the far edge of the band of height BaySize2.
                         nLevel = (m_nLevel - 1);
-                        re = new RectangleF(fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + 5 + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0), 
+                        re = new RectangleF(fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + CraneCtl.END_WIDTH + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0), 
                                             (m_craneCtl.Height - m_craneCtl.BaySize2) + m_craneCtl.BaySize2 / m_craneCtl.LevelCount * nLevel,
                                             fBayHeight, m_craneCtl.BaySize2 / m_craneCtl.LevelCount);
                     }
@@ -127,7 +127,7 @@ namespace FentaRex
                     {
                         nLevel = (nLevelCount  - m_nLevel);
                         re = new RectangleF(m_craneCtl.BaySize1 / m_craneCtl.LevelCount * nLevel, 
-                                            fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + 5 + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0), 
+                                            fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + CraneCtl.END_WIDTH + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0), 
                                             m_craneCtl.BaySize1 / m_craneCtl.LevelCount, 
                                             fBayHeight);
                     }
@@ -135,7 +135,7 @@ namespace FentaRex
                     {
                         nLevel = (m_nLevel - 1);
                         re = new RectangleF((m_craneCtl.Width - m_craneCtl.BaySize2) + m_craneCtl.BaySize2 / m_craneCtl.LevelCount * nLevel, 
-                                            fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + 5 + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0),
+                                            fBayHeight * (nBay + (m_craneCtl.EmptyBayStart ? 1 : 0)) + CraneCtl.END_WIDTH + ((m_craneCtl.MinBay > 0) ? m_craneCtl.MinBay / 2 : 0),
                                             m_craneCtl.BaySize2 / m_craneCtl.LevelCount, 
                                             fBayHeight);
                     }
