@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using System.Reflection;
 using System.Drawing.Drawing2D;
 
 namespace FentaRex
@@ -118,7 +117,7 @@ namespace FentaRex
             else
             {
 
-                StringFormat strf = new System.Drawing.StringFormat();
+                StringFormat strf = new StringFormat();
                 strf.Alignment = StringAlignment.Center;
                 strf.LineAlignment = StringAlignment.Center;
 

@@ -3,7 +3,6 @@ namespace FentaRex
     #region System References
     using System;
     using System.Drawing;
-    using System.Drawing.Drawing2D;
     using System.Windows.Forms;        
     using System.Collections.Generic;
     #endregion 

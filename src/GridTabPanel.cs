@@ -222,8 +222,7 @@ namespace FentaRex
                     {
                         // The owner grows or shrinks by the body height (nPanelHeight minus the
                         // header height). For example, 100 - 30 = 70 pixels.
-                        int nTemp = nPanelHeight - m_glassButton.Height;
-                        m_gridTabCtl.Height -= nTemp;
+                        m_gridTabCtl.Height -= nPanelHeight - m_glassButton.Height;
                     }
                     this.Height = m_glassButton.Height;
                 }
@@ -248,8 +247,7 @@ namespace FentaRex
 
                     if(m_gridTabCtl != null)
                     {
-                        int nTemp = nPanelHeight - m_glassButton.Height;
-                        m_gridTabCtl.Height += nTemp;
+                        m_gridTabCtl.Height += nPanelHeight - m_glassButton.Height;
                     }
                     this.Height = m_nPanelHeight;
                 }      

@@ -760,7 +760,7 @@ namespace FentaRex
             get
             {
                 if (m_nPosition < 0)
-                    return (int)0;
+                    return 0;
                 else
                     return (int)((m_nPosition + 1) / BayHeight) + 1 - (m_bEmptyBayStart?1:0);
             }
@@ -960,16 +960,12 @@ namespace FentaRex
             base.OnMouseDown(e);
 
             bool bLeftClick = (e.Button == MouseButtons.Left);
-            bool bInvalidate = false;
 
             Rectangle rectMouse = new Rectangle(e.Location, new Size(1, 1));
 
             // Every mouse down triggers a repaint, whether or not the press hit anything.
             CraneMouseDown(rectMouse, bLeftClick);
-            bInvalidate = true;
-
-            if (bInvalidate)
-                RefreshControl();
+            RefreshControl();
         }
         
         protected override void OnMouseUp(MouseEventArgs e)
@@ -1003,11 +999,9 @@ namespace FentaRex
         {
             base.OnMouseMove(e);
 
-            bool bInvalidate = false;
-
             Rectangle rectMouse = new Rectangle(e.Location, new Size(1, 1));
 
-            bInvalidate = CraneMouseMove(rectMouse);
+            bool bInvalidate = CraneMouseMove(rectMouse);
 
             if (bInvalidate)
                 RefreshControl();

@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.ComponentModel;
 
@@ -94,11 +93,9 @@ namespace FentaRex
             // Off the UI thread the call is queued with BeginInvoke and returns at once, so the
             // caller does not wait for the update and the values are applied later on the UI
             // thread.
-            MethodInvoker m = null;
             if (InvokeRequired)
             {
-                if (m == null)
-                    m = delegate { SetValue(colorBack, bContain, colorPallet, bSrcStnReady, bDstStnReady, bSrcHsReady, bDstHsReady); };
+                MethodInvoker m = delegate { SetValue(colorBack, bContain, colorPallet, bSrcStnReady, bDstStnReady, bSrcHsReady, bDstHsReady); };
                 BeginInvoke(m);
             }
             else
@@ -376,8 +373,7 @@ namespace FentaRex
                     return;
             }
 
-            if (arrPolygonPoint != null && arrDrawPolygonHelper != null)
-                DrawPolygonStn(g, m_bStoHsReady ? Color.Pink : Color.Gray, arrPolygonPoint, arrDrawPolygonHelper);
+            DrawPolygonStn(g, m_bStoHsReady ? Color.Pink : Color.Gray, arrPolygonPoint, arrDrawPolygonHelper);
         }
 
         private void PaintRetHs(Graphics g)
@@ -433,8 +429,7 @@ namespace FentaRex
                     return;
             }
 
-            if (arrPolygonPoint != null && arrDrawPolygonHelper != null)
-                DrawPolygonStn(g, m_bRetHsReady ? Color.Orange : Color.Gray, arrPolygonPoint, arrDrawPolygonHelper);
+            DrawPolygonStn(g, m_bRetHsReady ? Color.Orange : Color.Gray, arrPolygonPoint, arrDrawPolygonHelper);
         }
 
         [Browsable(false)]

@@ -116,15 +116,6 @@ namespace FentaRex
                 if (helper[i] == DrawPolygonHelper.None)
                     continue;
 
-                int r = helper[i] == DrawPolygonHelper.Black ? color.R - 70 : color.R + 70;
-                int g1 = helper[i] == DrawPolygonHelper.Black ? color.G - 70 : color.G + 70;
-                int b = helper[i] == DrawPolygonHelper.Black ? color.B - 70 : color.B + 70;
-
-                r = r > 255 ? 255 : r < 0 ? 0 : r;
-                g1 = g1 > 255 ? 255 : g1 < 0 ? 0 : g1;
-                b = b > 255 ? 255 : b < 0 ? 0 : b;
-
-                Color stnColor = Color.FromArgb(color.A, r, g1, b);
                 g.DrawLine(new Pen(helper[i] == DrawPolygonHelper.Black ? Color.Black : Color.White), p1, p2);
             }
         }
